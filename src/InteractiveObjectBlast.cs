@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class InteractiveObjectBlast : InteractiveObjectBase
+{
+    /// <summary>
+    /// OnTriggerEnter
+    /// <summary>
+    public override void OnTriggerEnter(Collider other)
+    {
+
+
+        if (state == InteractiveObjectState.eStateDead)
+            return;
+
+        InteractiveObjectBase otherIO = (InteractiveObjectBase)other.GetComponent(typeof(InteractiveObjectBase));
+
+
+        if (otherIO == null)
+            return;
+
+        Debug.Log("gm : " + gm + " / GetKiller ; " + typeID + " / " + otherIO.typeID);
+
+        int killerTypeID = gm.GetKiller(typeID, otherIO.typeID);
+
+        GameObject killer, victim;
+        InteractiveObjectBase killerIO, victimIO;
+        if (killerTypeID == typeID)
+        {
+            killer = this.gameObject;
+            victim = other.gameObject;
+            killerIO = this;
+            victimIO = otherIO;
+
+        }
+        else if (killerTypeID == otherIO.typeID)
+        {
+            killer = other.gameObject;
+            victim = this.gameObject;
+            killerIO = otherIO;
+            victimIO = this;
+        }
+        else
+            return;
+
+        InteractiveObjectPlayer otherPlayer = (InteractiveObjectPlayer)other.GetComponent(typeof(InteractiveObjectPlayer));
+
+        if (!victimIO.ValidateKillable())
+        {
+            return;
+        }
+        if (!killerIO.ValidateKill(victimIO))
+        {
+            return;
+        }
+
+
+        PlayerInfo mPlayerInfo = gm.GetPlayerInfo();
+
+        // This tests the blast's own typeID, not the victim's, and scores otherIO whichever side
+        // was killed.
+        if (typeID != 0)
+        {
+            mPlayerInfo.AddScore(otherIO.valueOnDestroy, victim.transform.position, GameMaster.ScoreType.Traps);
+        }
+
+        victim.SendMessage("Die", killerIO.typeID);
+        // This passes the victim's typeID, not the object, unlike the base class.
+        killer.SendMessage("KilledOther", victimIO.typeID);
+
+    }
+
+}

@@ -1,0 +1,157 @@
+using UnityEngine;
+
+public enum LanguageCode
+{
+		/// <summary>
+		/// N is 0, the enum's default. Each later member's number depends on its position, so add
+		/// new codes only at the end if values are stored as numbers.
+		/// </summary>
+		N,
+		AA, // Afar
+		AB, // Abkhazian
+		AF, // Afrikaans
+		AM, // Amharic
+		AR, // Arabic
+		AS, // Assamese
+		AY, // Aymara
+		AZ, // Azerbaijani
+		BA, // Bashkir
+		BE, // Byelorussian
+		BG, // Bulgarian
+		BH, // Bihari
+		BI, // Bislama
+		BN, // Bengali;Bangla
+		BO, // Tibetan
+		BP, // Bhutani
+		BR, // Breton
+		CA, // Catalan
+		CO, // Corsican
+		CS, // Czech
+		CY, // Welch
+		DA, // Danish
+		DE, // German
+		DZ, // Bhutani
+		EL, // Greek
+		EN, // English
+		EO, // Esperanto
+		ES, // Spanish
+		ET, // Estonian
+		EU, // Basque
+		FA, // Persian
+		FI, // Finnish
+		FJ, // Fiji
+		FO, // Faeroese
+		FR, // French
+		FY, // Frisian
+		GA, // Irish
+		GD, // Scots;Gaelic
+		GL, // Galician
+		GN, // Guarani
+		GU, // Gujarati
+		HA, // Hausa
+		HI, // Hindi
+		HE, // Hebrew
+		HR, // Croatian
+		HU, // Hungarian
+		HY, // Armenian
+		IA, // Interlingua
+		ID, // Indonesian
+		IE, // Interlingue
+		IK, // Inupiak
+		/// <summary>
+		/// IN and ID, IW and HE, JI and YI, and BP and DZ are separate members naming one language
+		/// each, so checks must accept either one.
+		/// </summary>
+		IN, // Indonesian
+		IS, // Icelandic
+		IT, // Italian
+		IU, // Inuktitut
+		IW, // Hebrew
+		JA, // Japanese
+		JI, // Yiddish
+		JW, // Javanese
+		KA, // Georgian
+		KK, // Kazakh
+		KL, // Greenlandic;
+		KM, // Cambodian
+		KN, // Kannada
+		KO, // Korean
+		KS, // Kashmiri
+		KU, // Kurdish
+		KY, // Kirghiz
+		LA, // Latin
+		LN, // Lingala
+		LO, // Laothian
+		LT, // Lithuanian
+		LV, // Latvian;Lettish
+		MG, // Malagasy
+		MI, // Maori
+		MK, // Macedonian
+		ML, // Malayalam
+		MN, // Mongolian
+		MO, // Moldavian
+		MR, // Marathi
+		MS, // Malay
+		MT, // Maltese
+		MY, // Burmese
+		NA, // Nauru
+		NE, // Nepali
+		NL, // Dutch
+		NO, // Norwegian
+		OC, // Occitan
+		OM, // (Afan) Oromo
+		OR, // Oriya
+		PA, // Punjabi
+		PL, // Polish
+		PS, // Pashto;Pushto
+		PT, // Portuguese
+		QU, // Quechua
+		RM, // Rhaeto-Romance
+		RN, // Kirundi
+		RO, // Romanian
+		RU, // Russian
+		RW, // Kinyarwanda
+		SA, // Sanskrit
+		SD, // Sindhi
+		SG, // Sangro
+		SH, // Serbo-Croatian
+		SI, // Singhalese
+		SK, // Slovak
+		SL, // Slovenian
+		SM, // Samoan
+		SN, // Shona
+		SO, // Somali
+		SQ, // Albanian
+		SR, // Serbian
+		SS, // Siswati
+		ST, // Sesotho
+		SU, // Sundanese
+		SV, // Swedish
+		SW, // Swahili
+		TA, // Tamil
+		TE, // Telugu
+		TG, // Tajik
+		TH, // Thai
+		TI, // Tigrinya
+		TK, // Turkmen
+		TL, // Tagalog
+		TN, // Setswana
+		TO, // Tonga
+		TR, // Turkish
+		TS, // Tsonga
+		TT, // Tatar
+		TW, // Twi
+		UG, // Uighur
+		UK, // Ukrainian
+		UR, // Urdu
+		UZ, // Uzbek
+		VI, // Vietnamese
+		VO, // Volapuk
+		WO, // Wolof
+		XH, // Xhosa
+		YI, // Yiddish
+		YO, // Yoruba
+		ZA, // Zhuang
+		ZH, // Chinese
+		ZU, // Zulu
+}

@@ -576,7 +576,7 @@ public class GameMaster : MonoBehaviour
                     }
                 }
 
-                if (bUnderGoalTime[i])
+                if (bUnderGoalTime[i++])
                     l_idol.checkShowIdol(l_score, bUnderGoldTimeNow);
             }
             mTotalScore = l_score;

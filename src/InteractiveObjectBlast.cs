@@ -64,8 +64,7 @@ public class InteractiveObjectBlast : InteractiveObjectBase
         }
 
         victim.SendMessage("Die", killerIO.typeID);
-        // This passes the victim's typeID, not the object, unlike the base class.
-        killer.SendMessage("KilledOther", victimIO.typeID);
+        killer.SendMessage("KilledOther", victimIO);
 
     }
 

@@ -32,13 +32,13 @@ public class InteractiveObjectPit : InteractiveObjectBase
 		TileManager.Instance.AddLayouToFlip(this, true);
 	}
 
-	public virtual void ShowFront()
+	public override void ShowFront()
 	{
 		myFront.SetActive(true);
 		myBack.SetActive(false);
 	}
 
-	public virtual void ShowBack()
+	public override void ShowBack()
 	{
 		myFront.SetActive(false);
 		myBack.SetActive(true);

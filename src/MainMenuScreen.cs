@@ -166,6 +166,7 @@ public class MainMenuScreen : UIScreen
     protected override void Update() 
     {
         base.Update();
+        if (m_TextCurveAction != null) m_TextCurveAction();
     }
 
 

@@ -105,7 +105,7 @@ public class StyleSheetMover : MonoBehaviour
 		}
 		else
 		{
-			transitionOUT = false;
+			transitionIN = false;
 		}
 	}
 	

@@ -25,14 +25,14 @@ public class SwapLayoutOnFlip : InteractiveObjectBase
 		TileManager.Instance.AddLayouToFlip(this, true);
 	}
 	
-	public virtual void ShowFront()
+	public override void ShowFront()
 	{
 		// Both children must exist, or this throws.
 		myFront.SetActive(true);
 		myBack.SetActive(false);
 	}
 
-	public virtual void ShowBack()
+	public override void ShowBack()
 	{
 		myFront.SetActive(false);
 		myBack.SetActive(true);

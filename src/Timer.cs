@@ -30,7 +30,7 @@ public class Timer {
     }
 
     public float pause() {
-        timeBuffer += timeSnapshot;
+        timeBuffer = elapsedTime;
         timeSnapshot = 0;
 
         return elapsedTime;
@@ -38,7 +38,7 @@ public class Timer {
 
     public float pause(bool activate) {
         if (activate) {
-            timeBuffer += timeSnapshot;
+            timeBuffer = elapsedTime;
             timeSnapshot = 0;
         }
 

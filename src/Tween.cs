@@ -151,7 +151,7 @@ public class Tween {
             return 1;
         }
 
-        return x < 1 ? -0.5f * (Mathf.Sqrt(1 - x * x) - 1) : 0.5f * (Mathf.Sqrt(1 - (2 * x - 2) * (2 * x - 2)) + 1);
+        return x < 0.5 ? -0.5f * (Mathf.Sqrt(1 - (2 * x) * (2 * x)) - 1) : 0.5f * (Mathf.Sqrt(1 - (2 * x - 2) * (2 * x - 2)) + 1);
     }
     public static float rebound(float x) {
         if (x < 0) {

@@ -1,0 +1,370 @@
+// Stand-in for Unity 4's UnityEngine (object model): Object, GameObject, Component, Behaviour, MonoBehaviour, messages, attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public class Object
+	{
+		static int s_NextId = 1;
+		int m_InstanceID = s_NextId++;
+		internal bool m_Destroyed;
+		string m_Name = "";
+		public virtual string name { get { return m_Name; } set { m_Name = value; } }
+		public int GetInstanceID() { return m_InstanceID; }
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = (object)a == null || a.m_Destroyed, bn = (object)b == null || b.m_Destroyed;
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return (object)o != null && !o.m_Destroyed; }
+		public override bool Equals(object o) { return o is Object u ? this == u : o == null && m_Destroyed; }
+		public override int GetHashCode() { return m_InstanceID; }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+		public static void Destroy(Object o) { Destroy(o, 0f); }
+		public static void Destroy(Object o, float t) { if (o) Scene.DestroyLater(o, t); }
+		public static void DestroyObject(Object o) { Destroy(o, 0f); }
+		public static void DestroyObject(Object o, float t) { Destroy(o, t); }
+		public static void DestroyImmediate(Object o) { if (o) Scene.DestroyNow(o); }
+		public static void DontDestroyOnLoad(Object o)
+		{
+			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
+			if (go) go.transform.root.gameObject.m_DontDestroy = true;
+		}
+
+		public static Object Instantiate(Object original) { return Scene.Clone(original, null, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Scene.Clone(original, position, rotation); }
+		// non-scene objects (materials, light probes...): a plain copy
+		internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.m_InstanceID = s_NextId++; return o; }
+
+		public static Object FindObjectOfType(Type t)
+		{
+			foreach (Object o in Scene.Live(t)) return o;
+			return null;
+		}
+		public static Object[] FindObjectsOfType(Type t) { return new List<Object>(Scene.Live(t)).ToArray(); }
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal List<Component> m_Components = new List<Component>();
+		internal bool m_ActiveSelf = true, m_LiveActive, m_DontDestroy, m_Asset;
+		Transform m_Transform;
+		public string tag = "Untagged";
+		int m_Layer;
+		public int layer { get { return m_Layer; } set { if (value < 0 || value > 31) Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]"); else m_Layer = value; } }
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, null) { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			m_Transform = new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			Scene.s_Objects.Add(this);
+			m_LiveActive = true;
+			if (components != null) foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return m_Transform; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return m_ActiveSelf; } }
+		public bool activeInHierarchy { get { return m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy); } }
+		public void SetActive(bool value)
+		{
+			if (m_ActiveSelf == value) return;
+			m_ActiveSelf = value;
+			Scene.RefreshActive(this);
+		}
+		public bool CompareTag(string t) { return tag == t; }
+
+		public Component AddComponent(Type t)
+		{
+			if (t == typeof(Transform)) return m_Transform;
+			Component c = (Component)Activator.CreateInstance(t, true);
+			Attach(c);
+			if (c is MonoBehaviour) Scene.Wake(c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		internal void Attach(Component c)
+		{
+			c.m_GameObject = this;
+			m_Components.Add(c);
+			Scene.s_Components.Add(c);
+		}
+
+		public Component GetComponent(Type t)
+		{
+			foreach (Component c in m_Components) if (!c.m_Destroyed && t.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
+		public Component GetComponent(string typeName)
+		{
+			foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == typeName) return c;
+			return null;
+		}
+		public Component[] GetComponents(Type t) { List<Component> l = new List<Component>(); foreach (Component c in m_Components) if (!c.m_Destroyed && t.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
+		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
+		public Component GetComponentInChildren(Type t)
+		{
+			foreach (Transform tr in transform.AllInHierarchy())
+				if (tr.gameObject.activeInHierarchy) { Component c = tr.gameObject.GetComponent(t); if (c) return c; }
+			return null;
+		}
+		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false)
+		{
+			List<Component> l = new List<Component>();
+			foreach (Transform tr in transform.AllInHierarchy())
+				if (includeInactive || tr.gameObject.activeInHierarchy) l.AddRange(tr.gameObject.GetComponents(t));
+			return l.ToArray();
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c); }
+
+		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(this, method, value, options, value != null); }
+		public void SendMessage(string method, SendMessageOptions options) { Messages.Send(this, method, null, options, false); }
+		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool any = false;
+			foreach (Transform t in transform.AllInHierarchy()) if (t.gameObject.activeInHierarchy) any |= Messages.Send(t.gameObject, method, value, SendMessageOptions.DontRequireReceiver, value != null);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
+		}
+		public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
+		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool any = false;
+			for (Transform t = transform; t != null; t = t.parent) any |= Messages.Send(t.gameObject, method, value, SendMessageOptions.DontRequireReceiver, value != null);
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
+		}
+
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
+
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			foreach (GameObject go in Scene.s_Objects.ToArray())
+			{
+				if (!go.IsLive || !go.activeInHierarchy || go.name != parts[0]) continue;
+				if (path.StartsWith("/") && go.transform.parent != null) continue;
+				if (parts.Length == 1) return go;
+				Transform t = go.transform.Find(parts[1]);
+				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			}
+			return null;
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> l = new List<GameObject>();
+			foreach (GameObject go in Scene.s_Objects) if (go.IsLive && go.tag == tag && go.activeInHierarchy) l.Add(go);
+			return l.ToArray();
+		}
+
+		internal bool IsLive { get { return !m_Destroyed && !m_Asset; } }
+	}
+
+	public class Component : Object
+	{
+		internal GameObject m_GameObject;
+		public GameObject gameObject { get { return m_GameObject; } }
+		public Transform transform { get { return m_GameObject?.transform; } }
+		public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; } }
+		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+		public bool CompareTag(string t) { return m_GameObject.tag == t; }
+		public Component GetComponent(Type t) { return m_GameObject.GetComponent(t); }
+		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
+		public Component GetComponent(string typeName) { return m_GameObject.GetComponent(typeName); }
+		public Component[] GetComponents(Type t) { return m_GameObject.GetComponents(t); }
+		public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
+		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(m_GameObject, method, value, options, value != null); }
+		public void SendMessage(string method, SendMessageOptions options) { Messages.Send(m_GameObject, method, null, options, false); }
+		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(method, value, options); }
+		public void BroadcastMessage(string method, SendMessageOptions options) { m_GameObject.BroadcastMessage(method, null, options); }
+		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(method, value, options); }
+		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
+		public Renderer renderer { get { return m_GameObject.renderer; } }
+		public Animation animation { get { return m_GameObject.animation; } }
+		public Camera camera { get { return m_GameObject.camera; } }
+		public Collider collider { get { return m_GameObject.collider; } }
+		public AudioSource audio { get { return m_GameObject.audio; } }
+		public ParticleEmitter particleEmitter { get { return m_GameObject.particleEmitter; } }
+
+		// built-in components: a copy of their state, references inside the cloned hierarchy remapped
+		internal virtual Component CloneComponent() { return (Component)CloneAsset(); }
+		internal void RemapClone(Dictionary<Object, Object> map)
+		{
+			for (Type k = GetType(); k != typeof(Component); k = k.BaseType)
+				foreach (FieldInfo f in k.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+					f.SetValue(this, Scene.CloneValue(f.GetValue(this), map));
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				MonoBehaviour mb = this as MonoBehaviour;
+				if (mb != null && mb.m_Awoken && !m_Destroyed && m_GameObject.m_LiveActive) mb.SetEnabledState(value);
+			}
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool m_Awoken, m_Started, m_OnEnabled;
+		internal List<Coroutine> m_Coroutines = new List<Coroutine>();
+
+		// OnEnable and OnDisable alternate, once each
+		internal void SetEnabledState(bool on)
+		{
+			if (on == m_OnEnabled) return;
+			m_OnEnabled = on;
+			Messages.Call(this, on ? "OnEnable" : "OnDisable");
+		}
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
+		public Coroutine StartCoroutine(string methodName, object value = null)
+		{
+			MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0) ?? Messages.Find(GetType(), methodName, -1);
+			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			IEnumerator e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+			return Coroutine.Start(this, e, methodName);
+		}
+		public void StopCoroutine(string methodName) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Name == methodName) c.Stop(); }
+		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Routine == routine) c.Stop(); }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
+
+		public void Invoke(string methodName, float time) { Scene.s_Invokes.Add(new Scene.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.time + time, m_Repeat = -1 }); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scene.s_Invokes.Add(new Scene.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.time + time, m_Repeat = repeatRate }); }
+		public void CancelInvoke() { Scene.s_Invokes.RemoveAll(i => i.m_Target == this); }
+		public void CancelInvoke(string methodName) { Scene.s_Invokes.RemoveAll(i => i.m_Target == this && i.m_Method == methodName); }
+		public bool IsInvoking() { return Scene.s_Invokes.Exists(i => i.m_Target == this); }
+		public bool IsInvoking(string methodName) { return Scene.s_Invokes.Exists(i => i.m_Target == this && i.m_Method == methodName); }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+	}
+
+	// Unity's messages: found by name (private too), the most derived declaration wins, cached per type
+	internal static class Messages
+	{
+		static Dictionary<(Type, string, int), MethodInfo> s_Cache = new Dictionary<(Type, string, int), MethodInfo>();
+
+		// argCount -1: any
+		internal static MethodInfo Find(Type t, string name, int argCount)
+		{
+			var key = (t, name, argCount);
+			if (s_Cache.TryGetValue(key, out MethodInfo found)) return found;
+			for (Type k = t; k != null && k != typeof(MonoBehaviour) && k != typeof(object); k = k.BaseType)
+			{
+				foreach (MethodInfo m in k.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name != name || m.IsGenericMethodDefinition) continue;
+					int n = m.GetParameters().Length;
+					if (argCount < 0 ? n <= 1 : n == argCount) { found = m; break; }
+				}
+				if (found != null) break;
+			}
+			s_Cache[key] = found;
+			return found;
+		}
+
+		internal static object Call(MonoBehaviour mb, string name)
+		{
+			MethodInfo m = Find(mb.GetType(), name, 0);
+			return m == null ? null : Invoke(mb, m, null);
+		}
+
+		internal static object Invoke(object target, MethodInfo m, object[] args)
+		{
+			try
+			{
+				object r = m.Invoke(target, args);
+				if (r is IEnumerator e && target is MonoBehaviour mb && m.Name != "OnDestroy" && m.Name != "OnDisable") Coroutine.Start(mb, e, m.Name);
+				return r;
+			}
+			catch (TargetInvocationException ex) when (ex.InnerException != null)
+			{
+				// as Unity: the exception is logged and the frame goes on
+				Report(ex.InnerException);
+				return null;
+			}
+		}
+
+		internal static void Report(Exception e)
+		{
+			string at = (e.StackTrace ?? "").Split('\n')[0].Trim();
+			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + at);
+		}
+
+		// on every MonoBehaviour of the object (Unity calls disabled ones too); returns whether any receiver existed
+		internal static bool Send(GameObject go, string name, object value, SendMessageOptions options, bool hasArg)
+		{
+			bool any = false;
+			// as Unity: inactive objects get no message
+			Component[] all = go != null && !go.m_Destroyed && go.activeInHierarchy ? go.m_Components.ToArray() : new Component[0];
+			foreach (Component c in all)
+			{
+				if (!(c is MonoBehaviour mb) || c.m_Destroyed) continue;
+				MethodInfo m = Find(c.GetType(), name, hasArg ? 1 : 0) ?? Find(c.GetType(), name, -1);
+				if (m == null) continue;
+				any = true;
+				ParameterInfo[] ps = m.GetParameters();
+				object[] args = null;
+				if (ps.Length == 1)
+				{
+					object v = value;
+					if (v != null && !ps[0].ParameterType.IsInstanceOfType(v) && v is IConvertible && ps[0].ParameterType.IsPrimitive) v = Convert.ChangeType(v, ps[0].ParameterType);
+					if (v == null && ps[0].ParameterType.IsValueType) v = Activator.CreateInstance(ps[0].ParameterType);
+					args = new[] { v };
+				}
+				Invoke(mb, m, args);
+			}
+			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+			return any;
+		}
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+}
+
+namespace UnityEngine.Scripting
+{
+	// Only has to exist: scripts import it
+	internal static class NamespaceMarker { }
+}

@@ -16,19 +16,19 @@ static class BootScene
 		l_Audio.AddComponent<EventManager>();
 		Make.Root("UIManager").AddComponent<UIManager>();
 
-		// game managers (options and progression wake before the profile that fills them)
+		// game managers (audio, options and progression wake before the profile that fills them)
 		Make.Root("LocalizationManager").AddComponent<LocalizationManager>();
 		CurrentDataManager l_Data = Make.Root("CurrentDataManager").AddComponent<CurrentDataManager>();
 		l_Data.m_StaticXmlContent = Resources.Load("Data/StaticCurrentData") as TextAsset;
 		l_Data.m_DefaultDynamicXmlContent = Resources.Load("Data/DefaultDynamicCurrentData") as TextAsset;
-		Make.Root("OptionsManager").AddComponent<OptionsManager>();
-		Make.Root("ProgressionManager").AddComponent<ProgressionManager>();
-		Make.Root("ProfileManager").AddComponent<ProfileManager>();
-		Make.Root("PurchaseManager").AddComponent<PurchaseManager>();
-		Make.Root("AchievementManager").AddComponent<AchievementManager>();
 		GameObject l_Ext = Make.Root("FabricManagerExt");
 		l_Ext.AddComponent<AudioListener>();
 		l_Ext.AddComponent<FabricManagerExt>();
+		Make.Root("OptionsManager").AddComponent<OptionsManager>();
+		Make.Root("ProgressionManager").AddComponent<ProgressionManager>();
+		Make.Root("ProfileManager").AddComponent<ProfileManager>();
+		Make.Root("AchievementManager").AddComponent<AchievementManager>();
+		Make.Root("PurchaseManager").AddComponent<PurchaseManager>();
 		GameObject l_Notif = Make.Root("NotificationManager");
 		l_Notif.AddComponent<NotificationManager>().m_Camera = Make.Cam(l_Notif, "NotificationCamera", true);
 		Make.Root("UpdateManager").AddComponent<UpdateManager>();
@@ -101,7 +101,7 @@ static class BootScene
 		l_Menu.m_BuyFullGameBtn = Make.Button(c, "BuyFullGameBtn");
 		l_Menu.m_GameCenter = Make.Button(c, "GameCenterBtn");
 		l_Menu.m_GameCenterButton = l_Menu.m_GameCenter.gameObject;
-		l_Menu.m_PlayHavenRequester = c.AddComponent<PlayHavenContentRequester>();
+		l_Menu.m_PlayHavenRequester = c.AddComponent<PlayHaven.PlayHavenContentRequester>();
 		l_Menu.m_BuyText = Make.Sprite(c, "BuyText");
 		// the info ticker: a fading text and picture cycling through three facts
 		l_Menu.m_TextAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(0.8f, 1f), new Keyframe(1f, 0f));

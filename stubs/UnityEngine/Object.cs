@@ -344,8 +344,13 @@ namespace UnityEngine
 				if (ps.Length == 1)
 				{
 					object v = value;
-					if (v != null && !ps[0].ParameterType.IsInstanceOfType(v) && v is IConvertible && ps[0].ParameterType.IsPrimitive) v = Convert.ChangeType(v, ps[0].ParameterType);
-					if (v == null && ps[0].ParameterType.IsValueType) v = Activator.CreateInstance(ps[0].ParameterType);
+					Type pt = ps[0].ParameterType;
+					if (v != null && !pt.IsInstanceOfType(v))
+					{
+						try { v = pt.IsEnum ? Enum.ToObject(pt, v) : Convert.ChangeType(v, pt); }
+						catch (Exception) { Debug.LogError("SendMessage " + name + ": the argument does not fit " + c.GetType().Name + "." + name); continue; }
+					}
+					if (v == null && pt.IsValueType) v = Activator.CreateInstance(pt);
 					args = new[] { v };
 				}
 				Invoke(mb, m, args);

@@ -190,6 +190,7 @@ namespace UnityEngine
 		}
 		public void AddClip(AnimationClip c, string name)
 		{
+			if (string.IsNullOrEmpty(c.name)) c.name = name;
 			m_States.RemoveAll(x => x.name == name);
 			m_States.Add(new AnimationState { name = name, clip = c, wrapMode = c.wrapMode });
 			if (clip == null) clip = c;
@@ -201,7 +202,8 @@ namespace UnityEngine
 		{
 			AnimationState s = this[name];
 			foreach (AnimationState o in m_States) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) Halt(o);
-			s.time = 0;
+			// as Unity: a clip already playing is not rewound
+			if (!s.m_Playing) s.time = 0;
 			s.weight = 1f;
 			s.m_Playing = true;
 			return true;

@@ -269,11 +269,7 @@ namespace UnityEngine
 		public bool IsInvoking(string methodName) { return Scene.s_Invokes.Exists(i => i.m_Target == this && i.m_Method == methodName); }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-	}
+	public class ScriptableObject : Object { }
 
 	// Unity's messages: found by name (private too), the most derived declaration wins, cached per type
 	internal static class Messages

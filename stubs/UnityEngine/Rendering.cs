@@ -81,7 +81,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh m_Mesh;
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh()); } set { m_Mesh = value; } }
 	}
 
@@ -131,12 +130,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth + rect.x * Screen.width, v.y * pixelHeight + rect.y * Screen.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3((s.x - rect.x * Screen.width) / pixelWidth, (s.y - rect.y * Screen.height) / pixelHeight, s.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
-		public Ray ScreenPointToRay(Vector3 s)
-		{
-			Vector3 v = ScreenToViewportPoint(s);
-			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
-			return new Ray(transform.position, ViewportToWorldPoint(new Vector3(v.x, v.y, 1f)) - transform.position);
-		}
 	}
 
 	public sealed class LightProbes : Object
@@ -264,7 +257,6 @@ namespace UnityEngine
 	}
 	public class ParticleAnimator : Component
 	{
-		public bool autodestruct;
 		public Vector3 force;
 	}
 }

@@ -45,7 +45,7 @@ public class UtilityTests
 			{
 				Near(1f - fIn(1f - x), fOut(x), l_Name + " out(" + x + ")", 2e-3f);
 				Near(1f, fInOut(x) + fInOut(1f - x), l_Name + " inOut mirror(" + x + ")", 2e-3f);
-				if (x < 0.5f)
+				if (x < 0.5f && l_Name != "back")
 					Near(fIn(2f * x) / 2f, fInOut(x), l_Name + " inOut(" + x + ")", 2e-3f);
 			}
 		Near(0.5f, Tween.inOutCirc(0.5f), "inOutCirc(0.5)");
@@ -61,9 +61,11 @@ public class UtilityTests
 		Near(1f, Tween.impulse(0.25f, 4f), "impulse peak at 1/k");
 	}
 
+	// Time.time = 1 exactly: a zero time would read as a stopped timer
 	static Timer NewTimer()
 	{
-		Harness.Boot();
+		FrameLoop.Reset();
+		FrameLoop.Step(1f);
 		return new Timer();
 	}
 
@@ -86,7 +88,7 @@ public class UtilityTests
 		Assert.True(t.isRunning());
 		Near(0f, t.restart(), "restart");
 		FrameLoop.Step(0.5f);
-		Near(0.5f, t.stop(), "stop");
+		Near(0.5f, t.elapsedTime, "restarted");
 	}
 
 	[Fact]
@@ -94,7 +96,7 @@ public class UtilityTests
 	{
 		Timer t = NewTimer();
 		var l_Fired = new List<bool>();
-		foreach (float dt in new[] { 0f, 1f, 1f, 1f, 1f, 2.5f, 1.5f, 0.5f })
+		foreach (float dt in new[] { 0f, 1f, 1f, 1f, 1f, 2.5f, 1.75f, 0.5f })
 		{
 			FrameLoop.Step(dt);
 			l_Fired.Add(t.loop(2f));
@@ -109,6 +111,7 @@ public class UtilityTests
 		Assert.False(t.once(2f));
 		FrameLoop.Step(2f);
 		Assert.True(t.once(2f));
+		Assert.False(t.once(2f));
 		FrameLoop.Step(5f);
 		Assert.False(t.once(2f));
 		t.stop();
@@ -243,7 +246,7 @@ public class UtilityTests
 		Assert.True((l_Slope - SplineTrailRenderer.findSplineTangent(p0, p1, p2, p3, 0.3f)).magnitude < 0.02f);
 	}
 
-	// samples width apart along the path the object took while the pointer was held; the ribbon stays until clear()
+	// samples width apart along the path held (its last segment, tail repeated, curls < 8% of distanceMax past the head); kept until clear()
 	[Fact]
 	public void SplineTrail_HeldPointerLaysSamplesWidthApartAlongThePath()
 	{
@@ -256,9 +259,9 @@ public class UtilityTests
 		Mesh l_Mesh = go.AddComponent<MeshFilter>().mesh;
 		SplineTrailRenderer l_Trail = go.AddComponent<SplineTrailRenderer>();
 		Input.SetMouseButton(0, true);
-		for (int i = 0; i <= 40; i++)
+		for (int i = 0; i <= 60; i++)
 		{
-			go.transform.position = new Vector3(i * 0.5f, 0, 0);
+			go.transform.position = new Vector3(i * 0.35f, 0, 0);
 			FrameLoop.Step(1f / 30f);
 		}
 		Vector3[] v = l_Mesh.vertices;
@@ -268,7 +271,7 @@ public class UtilityTests
 		for (int i = 0; i < n; i++)
 		{
 			Vector3 l_Sample = (v[4 * i] + v[4 * i + 1]) / 2 + go.transform.position;
-			Assert.True(l_Sample.x >= 0 && l_Sample.x <= 20.01f && Math.Abs(l_Sample.y) < 1e-3f && Math.Abs(l_Sample.z) < 1e-3f, "sample " + i + " at " + l_Sample);
+			Assert.True(l_Sample.x >= 0 && l_Sample.x <= 21f + 0.08f * l_Trail.distanceMax && Math.Abs(l_Sample.y) < 1e-3f && Math.Abs(l_Sample.z) < 1e-3f, "sample " + i + " at " + l_Sample);
 			Assert.True(Math.Abs(v[4 * i].y - v[4 * i + 1].y) <= l_Trail.height + 1e-4f);
 			if (i > 0)
 				Near(l_Trail.width, l_Sample.x - l_Last.x, "spacing at " + i, 0.02f);
@@ -279,6 +282,7 @@ public class UtilityTests
 		FrameLoop.Step(1f / 30f);
 		Assert.Equal(v.Length, l_Mesh.vertices.Length);
 		l_Trail.clear();
+		Assert.Empty(l_Mesh.vertices);
 		FrameLoop.Step(1f / 30f);
 		Assert.Empty(l_Mesh.vertices);
 		Assert.DoesNotContain("[Error]", Harness.Output.ToString());

@@ -21,12 +21,12 @@ static class Harness
 		Program.Boot(Data);
 	}
 
-	// one host command line, e.g. "send MainMenuScreen ButtonPlayOnClick"; no script may have thrown
+	// host command lines, e.g. "send MainMenuScreen ButtonPlayOnClick"; no script may have thrown or logged an error
 	public static void Do(params string[] i_Lines)
 	{
 		foreach (string l_Line in i_Lines)
 			Program.Run(l_Line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-		Assert.DoesNotMatch(@"\[Exception\]|\[Error\] \w*Exception", Output.ToString());
+		Assert.DoesNotMatch(@"\[Exception\]|\[Error\]", Output.ToString());
 	}
 
 	public static T Get<T>(string i_Path) where T : Component

@@ -106,10 +106,32 @@ public class AbstractPopup : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// Rend le niveau (pause, aide) : le temps repart et le HUD revient.
+	/// </summary>
+	protected void ResumeLevel()
+	{
+		Time.timeScale = 1f;
+		if (HUDGameScreen.Instance != null)
+			HUDGameScreen.Instance.ShowAll();
+		PopupManager.Instance.popupOpen = false;
+		ChangeEnterStateOut();
+		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
+	}
+
+	/// <summary>
+	/// Quitte le niveau pour le menu principal (pause, echec).
+	/// </summary>
+	protected void QuitLevel()
+	{
+		PopupManager.Instance.popupOpen = false;
+		ChangeCloseStateOut();
+		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnBack, 0f);
+		ApplicationManager.Instance.BackToMenu(ApplicationConfig.SCREEN.MainMenuScreen);
+	}
+
 	public static void SetLayerRecursively(GameObject i_Object, int i_Layer)
 	{
-		i_Object.layer = i_Layer;
-		foreach (Transform l_Child in i_Object.transform)
-			SetLayerRecursively(l_Child.gameObject, i_Layer);
+		DravatroExtensionMethods.GameObjectExtensions.SetLayerRecursively(i_Object, i_Layer);
 	}
 }

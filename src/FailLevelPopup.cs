@@ -34,9 +34,6 @@ public class FailLevelPopup : AbstractPopup
 	/// </summary>
 	public void ButtonQuitOnClick()
 	{
-		PopupManager.Instance.popupOpen = false;
-		ChangeCloseStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnBack, 0f);
-		ApplicationManager.Instance.BackToMenu(ApplicationConfig.SCREEN.MainMenuScreen);
+		QuitLevel();
 	}
 }

@@ -45,11 +45,6 @@ public class HelpPopup : AbstractPopup
 	public void ButtonCloseOnClick()
 	{
 		m_IsForced = false;
-		Time.timeScale = 1f;
-		if (HUDGameScreen.Instance != null)
-			HUDGameScreen.Instance.ShowAll();
-		PopupManager.Instance.popupOpen = false;
-		ChangeEnterStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
+		ResumeLevel();
 	}
 }

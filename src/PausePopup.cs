@@ -22,12 +22,7 @@ public class PausePopup : AbstractPopup
 	/// </summary>
 	public void ButtonResumeOnClick()
 	{
-		Time.timeScale = 1f;
-		if (HUDGameScreen.Instance != null)
-			HUDGameScreen.Instance.ShowAll();
-		PopupManager.Instance.popupOpen = false;
-		ChangeEnterStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
+		ResumeLevel();
 	}
 
 	/// <summary>
@@ -35,9 +30,6 @@ public class PausePopup : AbstractPopup
 	/// </summary>
 	public void ButtonQuitOnClick()
 	{
-		PopupManager.Instance.popupOpen = false;
-		ChangeCloseStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnBack, 0f);
-		ApplicationManager.Instance.BackToMenu(ApplicationConfig.SCREEN.MainMenuScreen);
+		QuitLevel();
 	}
 }

@@ -70,8 +70,6 @@ static class BootScene
 		l_Confirm.m_Message = Make.Text(l_Confirm.mContent.gameObject, "Message");
 		l_Confirm.m_YesBtn = Make.Button(l_Confirm.mContent.gameObject, "YesBtn");
 		l_Confirm.m_NoBtn = Make.Button(l_Confirm.mContent.gameObject, "NoBtn");
-
-		Popup<LoadingPopup>(l_Manager, l_Camera);
 	}
 
 	// a popup is a hidden child of PopupManager named after its type
@@ -153,10 +151,10 @@ static class BootScene
 		l_Victory.m_TotalText = Make.Text(c, "TotalText");
 		l_Victory.m_ContinueBtn = Make.Button(c, "ContinueBtn");
 
-		// screens without code: a title and a back button (ApplicationManager.ButtonBackOnClick)
+		// screens without code of their own: a plain UIScreen, a title and a back button (ApplicationManager.ButtonBackOnClick)
 		foreach (string l_Plain in new[] { "VaultScreen", "CreditScreen", "ControlScreen" })
 		{
-			GameObject go = Make.Off(Make.Child(l_Manager, l_Plain));
+			GameObject go = Screen<UIScreen>(l_Manager, l_Plain).mContent.gameObject;
 			Make.Text(go, "Title").Text = l_Plain.Replace("Screen", "");
 			Make.Button(go, "BackBtn").Text = "Back";
 		}

@@ -20,7 +20,7 @@ static class LevelScene
 		if (i_Scene.StartsWith("Aztec_TutorialLevel_"))
 			return true;
 		foreach (CurrentDataManager.StaticLevelInfo l_Level in CurrentDataManager.Instance.StaticLevelList)
-			if (l_Level != null && l_Level.LevelName == i_Scene)
+			if (l_Level.LevelName == i_Scene)
 				return true;
 		return false;
 	}

@@ -92,9 +92,10 @@ static class Make
 		return c;
 	}
 
-	public static Rigidbody Body(GameObject go, string tag = "PausePhysicsOnFlip")
+	// A rigidbody, tagged so that CameraController pauses it during a flip
+	public static Rigidbody Body(GameObject go)
 	{
-		go.tag = tag;
+		go.tag = "PausePhysicsOnFlip";
 		return go.AddComponent<Rigidbody>();
 	}
 
@@ -131,11 +132,5 @@ static class Make
 	public static PackedSprite Sprite(GameObject parent, string name, float x = 0, float y = 0)
 	{
 		return MeshChild(parent, name, "Sprite", x, y).AddComponent<PackedSprite>();
-	}
-
-	public static T With<T>(T c, System.Action<T> set) where T : Component
-	{
-		set(c);
-		return c;
 	}
 }

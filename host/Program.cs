@@ -74,10 +74,7 @@ static class Program
 		{
 			case "load":
 				Select(a[1]);
-				if (ApplicationManager.Instance != null)
-					ApplicationManager.Instance.LoadLevel(a[1], 0f);
-				else
-					Application.LoadLevel(a[1]);
+				ApplicationManager.Instance.LoadLevel(a[1], 0f);
 				break;
 			case "frames": Step(int.Parse(a[1])); break;
 			case "tap":
@@ -121,10 +118,10 @@ static class Program
 	{
 		CurrentDataManager l_Data = CurrentDataManager.Instance;
 		int l_Level = i_Scene.StartsWith("Aztec_TutorialLevel_") ? 0 : -1;
-		for (int i = 0; l_Data != null && i < l_Data.StaticLevelList.Length; i++)
-			if (l_Data.StaticLevelList[i] != null && l_Data.StaticLevelList[i].LevelName == i_Scene)
+		for (int i = 0; i < l_Data.StaticLevelList.Length; i++)
+			if (l_Data.StaticLevelList[i].LevelName == i_Scene)
 				l_Level = i;
-		if (l_Level < 0 || l_Data == null)
+		if (l_Level < 0)
 			return;
 		for (int i = 0; i < l_Data.StaticSectionList.Length; i++)
 			if (l_Level >= l_Data.StaticSectionList[i].FirstLevel && l_Level < l_Data.StaticSectionList[i].LastLevel)

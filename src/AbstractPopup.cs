@@ -40,10 +40,6 @@ public class AbstractPopup : MonoBehaviour
 
 	protected virtual void Update()
 	{
-		// Plus d'etat : le popup est en train d'etre detruit
-		if (m_PopupState == null)
-			return;
-
 		switch (m_PopupState.State)
 		{
 			case 0: PreProcess(); break;
@@ -55,9 +51,6 @@ public class AbstractPopup : MonoBehaviour
 
 	protected virtual void OnDestroy()
 	{
-		mCamera = null;
-		mContent = null;
-		m_PopupState = null;
 	}
 
 	/// <summary>
@@ -97,13 +90,21 @@ public class AbstractPopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fin de la sortie : le popup se cache et repart de 0 a la prochaine ouverture.
+	/// Fin de la sortie : le popup se cache (ShowPopup le reprend a l'etat 0).
 	/// </summary>
 	protected void ChangeCloseStateOut()
 	{
-		if (m_PopupState != null)
-			m_PopupState.SetState(0);
 		gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// Un bouton ferme le popup : le jeu reprend la main, le popup sort a la frame suivante.
+	/// </summary>
+	protected void CloseByButton(FabricManagerExt.SoundEvent i_Sfx)
+	{
+		PopupManager.Instance.popupOpen = false;
+		ChangeEnterStateOut();
+		FabricManagerExt.Instance.PlaySFX_2D(i_Sfx, 0f);
 	}
 
 	/// <summary>
@@ -112,11 +113,8 @@ public class AbstractPopup : MonoBehaviour
 	protected void ResumeLevel()
 	{
 		Time.timeScale = 1f;
-		if (HUDGameScreen.Instance != null)
-			HUDGameScreen.Instance.ShowAll();
-		PopupManager.Instance.popupOpen = false;
-		ChangeEnterStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
+		HUDGameScreen.Instance.ShowAll();
+		CloseByButton(FabricManagerExt.SoundEvent.BtnClic);
 	}
 
 	/// <summary>
@@ -124,9 +122,7 @@ public class AbstractPopup : MonoBehaviour
 	/// </summary>
 	protected void QuitLevel()
 	{
-		PopupManager.Instance.popupOpen = false;
-		ChangeCloseStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnBack, 0f);
+		CloseByButton(FabricManagerExt.SoundEvent.BtnBack);
 		ApplicationManager.Instance.BackToMenu(ApplicationConfig.SCREEN.MainMenuScreen);
 	}
 

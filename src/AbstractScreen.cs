@@ -36,8 +36,6 @@ public class AbstractScreen : MonoBehaviour
 
 	protected virtual void OnDestroy()
 	{
-		mCamera = null;
-		mContent = null;
 	}
 
 	/// <summary>

@@ -27,9 +27,9 @@ public static class AchievementConfig
 	public class Achievement
 	{
 		public string m_Name;
-		public TYPE m_Type;
-		public ITEM m_Item;
-		public int m_Goal;
+		private TYPE m_Type;
+		private ITEM m_Item;
+		private int m_Goal;
 
 		public Achievement(string i_Name, TYPE i_Type, ITEM i_Item, int i_Goal)
 		{

@@ -3,27 +3,24 @@ using System.Collections;
 
 /// <summary>
 /// Passe d'un ecran a l'autre et charge les niveaux. Les ecrans sont les enfants de cet objet
-/// nommes comme les valeurs de ApplicationConfig.SCREEN (inactifs au depart) ; il reste d'une scene a l'autre.
+/// nommes comme les valeurs de ApplicationConfig.SCREEN (inactifs au depart), chacun avec son AbstractScreen
+/// (Vault, Credit et Control, sans code propre, un simple UIScreen) ; il reste d'une scene a l'autre.
 /// </summary>
 public class ApplicationManager : MonoBehaviour
 {
-	public static ApplicationManager Instance;
-
-	/// <summary>
-	/// Ecran affiche au demarrage.
-	/// </summary>
-	public ApplicationConfig.SCREEN m_FirstScreen = ApplicationConfig.SCREEN.MainMenuScreen;
 	/// <summary>
 	/// Scene sans niveau ou l'on revient pour les menus (les ecrans et managers y survivent).
 	/// </summary>
-	public string m_MenuLevelName = "MainMenu";
+	private const string m_MENU_LEVEL_NAME = "MainMenu";
+
+	public static ApplicationManager Instance;
 
 	/// <summary>
-	/// Ecran d'ou l'on vient ; un ecran peut le fixer avant LoadScreen pour savoir ou revenir.
+	/// Ecran d'ou l'on vient (LoadScreen le garde) ; ButtonBackOnClick y revient.
 	/// </summary>
 	public ApplicationConfig.SCREEN LastScreen;
 
-	private GameObject m_CurrentScreen;
+	private AbstractScreen m_CurrentScreen;
 	private ApplicationConfig.SCREEN m_CurrentScreenType;
 
 	void Awake()
@@ -35,13 +32,7 @@ public class ApplicationManager : MonoBehaviour
 	// Au Start tous les managers du boot sont eveilles, le premier ecran peut les lire
 	void Start()
 	{
-		LoadScreen(m_FirstScreen);
-	}
-
-	void OnDestroy()
-	{
-		if (Instance == this)
-			Instance = null;
+		LoadScreen(ApplicationConfig.SCREEN.MainMenuScreen);
 	}
 
 	/// <summary>
@@ -49,29 +40,14 @@ public class ApplicationManager : MonoBehaviour
 	/// </summary>
 	public void LoadScreen(ApplicationConfig.SCREEN i_Screen)
 	{
-		Transform l_Screen = transform.Find(i_Screen.ToString());
-		if (l_Screen == null)
-		{
-			Debug.LogError("ApplicationManager: no screen " + i_Screen);
-			return;
-		}
-
 		if (m_CurrentScreen != null)
-		{
 			LastScreen = m_CurrentScreenType;
-			HideCurrentScreen();
-		}
+		HideCurrentScreen();
 
 		Debug.Log("Screen: " + i_Screen);
-		m_CurrentScreen = l_Screen.gameObject;
+		m_CurrentScreen = transform.Find(i_Screen.ToString()).GetComponent<AbstractScreen>();
 		m_CurrentScreenType = i_Screen;
-
-		// Vault, Credit et Control sont des ecrans simples sans code
-		AbstractScreen l_Script = m_CurrentScreen.GetComponent<AbstractScreen>();
-		if (l_Script != null)
-			l_Script.ShowScreen();
-		else
-			m_CurrentScreen.SetActive(true);
+		m_CurrentScreen.ShowScreen();
 	}
 
 	/// <summary>
@@ -110,7 +86,7 @@ public class ApplicationManager : MonoBehaviour
 	public void BackToMenu(ApplicationConfig.SCREEN i_Screen)
 	{
 		Time.timeScale = 1f;
-		LoadLevel(m_MenuLevelName, 0f);
+		LoadLevel(m_MENU_LEVEL_NAME, 0f);
 		FabricManagerExt.Instance.PlayMusic(FabricManagerExt.SoundEvent.MusicUI, false);
 		LoadScreen(i_Screen);
 	}
@@ -120,12 +96,7 @@ public class ApplicationManager : MonoBehaviour
 		if (m_CurrentScreen == null)
 			return;
 
-		AbstractScreen l_Script = m_CurrentScreen.GetComponent<AbstractScreen>();
-		if (l_Script != null)
-			l_Script.HideScreen();
-		else
-			m_CurrentScreen.SetActive(false);
-
+		m_CurrentScreen.HideScreen();
 		m_CurrentScreen = null;
 	}
 }

@@ -12,15 +12,13 @@ public class CollectableIdol : MonoBehaviour
 	[HideInInspector]
 	public int PointNeeded;			// set by GameMaster.RegisterAsIdol
 
-	private bool m_Shown = false;
-	private bool m_Collected = false;
+	private bool m_Shown = false;		// shown once only: once taken it stays hidden
 
 	void Start()
 	{
 		// GameMaster reads the thresholds of the level in its own Start, so it must start first.
 		GameMaster.Instance.RegisterAsIdol(this);
-		if (!m_Shown)
-			gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	// underTime: false once the time window of this idol is over
@@ -48,10 +46,9 @@ public class CollectableIdol : MonoBehaviour
 	void OnTriggerEnter(Collider other)
 	{
 		PlayerInfo l_Player = other.GetComponent<PlayerInfo>();
-		if (l_Player == null || !m_Shown || m_Collected)
+		if (l_Player == null)
 			return;
 
-		m_Collected = true;
 		gameObject.SetActive(false);
 		GameMaster.Instance.IdolCollected(m_IdolIndex);
 		l_Player.AddScore(m_Value, transform.position, GameMaster.ScoreType.Idol);

@@ -18,9 +18,9 @@ public class ConfirmPopup : AbstractPopup
 	private PopupManager.MessageConfirm m_Confirm;
 
 	/// <summary>
-	/// Remplit les textes ; i_Type (quit seulement) ne change rien a l'affichage.
+	/// Remplit les textes et garde les callbacks.
 	/// </summary>
-	public void SetMessage(PopupManager.MessageConfirm i_Confirm, ConfirmType i_Type)
+	public void SetMessage(PopupManager.MessageConfirm i_Confirm)
 	{
 		m_Confirm = i_Confirm;
 
@@ -48,10 +48,7 @@ public class ConfirmPopup : AbstractPopup
 
 	private void Answer(Callback i_Callback)
 	{
-		PopupManager.Instance.popupOpen = false;
-		ChangeEnterStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
-
+		CloseByButton(FabricManagerExt.SoundEvent.BtnClic);
 		if (i_Callback != null)
 			i_Callback();
 	}

@@ -61,6 +61,7 @@ public class FabricManagerExt : MonoBehaviour
 	private float m_SfxVolume = 1f;
 	private bool m_GameSfxMuted;
 	private Dictionary<SoundEvent, float> m_EventVolumes = new Dictionary<SoundEvent, float>();	// ChangeVolume_2D
+	private Dictionary<SoundEvent, float> m_PostedVolumes = new Dictionary<SoundEvent, float>();	// dernier SetVolume poste
 
 	private AudioListener m_DefaultListener;
 	private AudioListener m_AudioListener;
@@ -188,16 +189,16 @@ public class FabricManagerExt : MonoBehaviour
 	/// </summary>
 	void ApplyVolume(SoundEvent i_Event)
 	{
-		if (i_Event == SoundEvent.None || EventManager.Instance == null)
-			return;
-
 		float l_Volume = Volume(i_Event);
-		float l_Current;
-		if (!EventManager.Instance.Volumes.TryGetValue(i_Event.ToString(), out l_Current))
-			l_Current = 1f;
+		float l_Posted;
+		if (!m_PostedVolumes.TryGetValue(i_Event, out l_Posted))
+			l_Posted = 1f;
 
-		if (l_Current != l_Volume)
+		if (l_Posted != l_Volume)
+		{
+			m_PostedVolumes[i_Event] = l_Volume;
 			EventManager.Instance.PostEvent(i_Event.ToString(), EventAction.SetVolume, l_Volume, null);
+		}
 	}
 
 	// Les evenements qui jouent prennent le nouveau volume, les autres au prochain Post
@@ -216,7 +217,7 @@ public class FabricManagerExt : MonoBehaviour
 
 	public bool FindIfAtPlay(SoundEvent i_Event)
 	{
-		return i_Event != SoundEvent.None && EventManager.Instance != null && EventManager.Instance.IsEventActive(i_Event.ToString(), null);
+		return EventManager.Instance != null && EventManager.Instance.IsEventActive(i_Event.ToString(), null);
 	}
 
 	/// <summary>
@@ -224,10 +225,7 @@ public class FabricManagerExt : MonoBehaviour
 	/// </summary>
 	public float FindPlayingTime(SoundEvent i_Event)
 	{
-		if (i_Event == SoundEvent.None || EventManager.Instance == null)
-			return 0f;
-
-		return EventManager.Instance.GetEventLength(i_Event.ToString());
+		return EventManager.Instance != null ? EventManager.Instance.GetEventLength(i_Event.ToString()) : 0f;
 	}
 
 	#endregion

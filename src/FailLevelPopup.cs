@@ -22,10 +22,7 @@ public class FailLevelPopup : AbstractPopup
 	/// </summary>
 	public void ButtonRetryOnClick()
 	{
-		PopupManager.Instance.popupOpen = false;
-		ChangeCloseStateOut();
-		FabricManagerExt.Instance.PlaySFX_2D(FabricManagerExt.SoundEvent.BtnClic, 0f);
-		Time.timeScale = 1f;
+		CloseByButton(FabricManagerExt.SoundEvent.BtnClic);
 		ApplicationManager.Instance.LoadLevel(Application.loadedLevelName, 0f);
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine;
 public class HelpPopup : AbstractPopup
 {
 	/// <summary>
-	/// Ouvert a la demande (bouton d'aide du HUD) plutot que par le jeu ; remis a faux a la fermeture.
+	/// Ouvert a la demande (bouton d'aide du HUD) plutot que par le jeu.
 	/// </summary>
 	public static bool m_IsForced;
 	/// <summary>
@@ -44,7 +44,6 @@ public class HelpPopup : AbstractPopup
 	/// </summary>
 	public void ButtonCloseOnClick()
 	{
-		m_IsForced = false;
 		ResumeLevel();
 	}
 }

@@ -16,21 +16,14 @@ public class LocalizationManager : MonoBehaviour
 		"Romanian", "RO", "Russian", "RU", "SerboCroatian", "SH", "Slovak", "SK", "Slovenian", "SL", "Spanish", "ES",
 		"Swedish", "SV", "Thai", "TH", "Turkish", "TR", "Ukrainian", "UK", "Vietnamese", "VI" };
 
-	private static LocalizationManager m_Instance;
 	private static GoogleDocLocalizer m_Localizer;
 	private static LanguageCode m_CurrentLanguage = LanguageCode.EN;
 
-	public static LocalizationManager Instance
-	{
-		get { return m_Instance; }
-	}
+	public static LocalizationManager Instance { get; private set; }
 
 	void Awake()
 	{
-		if (m_Instance == null)
-		{
-			m_Instance = this;
-		}
+		Instance = this;
 		DontDestroyOnLoad(gameObject);
 		InitLocalizer();
 	}
@@ -60,7 +53,6 @@ public class LocalizationManager : MonoBehaviour
 					l_Device = m_SYSTEM_LANGUAGES[i + 1];
 				}
 			}
-			m_CurrentLanguage = LanguageCode.EN;
 			if (System.Array.IndexOf(m_Localizer.GetAllLanguages(), l_Device) >= 0)
 			{
 				m_CurrentLanguage = (LanguageCode)System.Enum.Parse(typeof(LanguageCode), l_Device);

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Affiche les bandeaux de notification un a la fois, les suivants attendent Finish.
-/// Le bandeau est le prefab "Notifications/<NOTIFICATION>" (Resources).
+/// Le bandeau est le prefab "Notifications/AchievementNotification" (Resources).
 /// </summary>
 public class NotificationManager : MonoBehaviour
 {
-	private const string m_PREFAB_PATH = "Notifications/";
+	private const string m_PREFAB_PATH = "Notifications/AchievementNotification";
 
 	public static NotificationManager Instance;
 
@@ -16,7 +16,7 @@ public class NotificationManager : MonoBehaviour
 	/// </summary>
 	public Camera m_Camera;
 
-	private Queue<KeyValuePair<ApplicationConfig.NOTIFICATION, string>> m_Waiting = new Queue<KeyValuePair<ApplicationConfig.NOTIFICATION, string>>();
+	private Queue<string> m_Waiting = new Queue<string>();
 	private bool m_IsShowing = false;
 
 	void Awake()
@@ -25,24 +25,18 @@ public class NotificationManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
-	void OnDestroy()
-	{
-		if (Instance == this)
-			Instance = null;
-	}
-
 	/// <summary>
-	/// Met le bandeau en file ; il s'affiche des que le precedent a fini.
+	/// Met le bandeau en file ; il s'affiche des que le precedent a fini (un seul type : AchievementNotification).
 	/// </summary>
 	public void ShowNotification(ApplicationConfig.NOTIFICATION i_Type, string i_Text)
 	{
-		m_Waiting.Enqueue(new KeyValuePair<ApplicationConfig.NOTIFICATION, string>(i_Type, i_Text));
+		m_Waiting.Enqueue(i_Text);
 		if (!m_IsShowing)
 			ShowNext();
 	}
 
 	/// <summary>
-	/// Le bandeau de ce type a fini : le suivant peut passer.
+	/// Le bandeau a fini : le suivant peut passer.
 	/// </summary>
 	public void Finish(ApplicationConfig.NOTIFICATION i_Type)
 	{
@@ -55,22 +49,15 @@ public class NotificationManager : MonoBehaviour
 		if (m_Waiting.Count == 0)
 			return;
 
-		KeyValuePair<ApplicationConfig.NOTIFICATION, string> l_Next = m_Waiting.Dequeue();
-		GameObject l_Prefab = Resources.Load(m_PREFAB_PATH + l_Next.Key.ToString()) as GameObject;
-		if (l_Prefab == null)
-		{
-			Debug.LogError("NotificationManager: no prefab " + m_PREFAB_PATH + l_Next.Key);
-			return;
-		}
-
+		string l_Text = m_Waiting.Dequeue();
 		m_IsShowing = true;
-		Debug.Log("Notification: " + l_Next.Value);
+		Debug.Log("Notification: " + l_Text);
 
-		GameObject l_Banner = Instantiate(l_Prefab) as GameObject;
+		GameObject l_Banner = Instantiate(Resources.Load(m_PREFAB_PATH)) as GameObject;
 		AchievementNotification l_Notification = l_Banner.GetComponent<AchievementNotification>();
 		l_Notification.mCamera = m_Camera;
 		l_Notification.Background = l_Banner.GetComponentInChildren<StyleSheet>();
 		l_Notification.Background.CameraSheet = m_Camera;
-		l_Banner.GetComponentInChildren<SpriteText>().Text = l_Next.Value;
+		l_Banner.GetComponentInChildren<SpriteText>().Text = l_Text;
 	}
 }

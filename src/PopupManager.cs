@@ -37,46 +37,26 @@ public class PopupManager : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
-	void OnDestroy()
-	{
-		if (Instance == this)
-			Instance = null;
-	}
-
 	public void ShowPopup(ApplicationConfig.POPUP i_Popup)
 	{
-		AbstractPopup l_Popup = GetPopup(i_Popup.ToString());
-		if (l_Popup == null)
-			return;
-
-		Debug.Log("Popup: " + i_Popup);
-		popupOpen = true;
-		l_Popup.ShowPopup();
+		Open(i_Popup.ToString());
 	}
 
 	/// <summary>
 	/// Pose une question oui/non ; le popup appelle le callback de la reponse.
+	/// i_Type (quit seulement) ne change rien a l'affichage.
 	/// </summary>
 	public static void AskConfirmation(MessageConfirm i_Message, ConfirmPopup.ConfirmType i_Type)
 	{
-		ConfirmPopup l_Popup = Instance.GetPopup("ConfirmPopup") as ConfirmPopup;
-		if (l_Popup == null)
-			return;
-
-		Debug.Log("Popup: ConfirmPopup " + i_Type);
-		Instance.popupOpen = true;
-		l_Popup.SetMessage(i_Message, i_Type);
-		l_Popup.ShowPopup();
+		((ConfirmPopup)Instance.Open("ConfirmPopup")).SetMessage(i_Message);
 	}
 
-	private AbstractPopup GetPopup(string i_Name)
+	private AbstractPopup Open(string i_Name)
 	{
-		Transform l_Popup = transform.Find(i_Name);
-		if (l_Popup == null)
-		{
-			Debug.LogError("PopupManager: no popup " + i_Name);
-			return null;
-		}
-		return l_Popup.GetComponent<AbstractPopup>();
+		Debug.Log("Popup: " + i_Name);
+		popupOpen = true;
+		AbstractPopup l_Popup = transform.Find(i_Name).GetComponent<AbstractPopup>();
+		l_Popup.ShowPopup();
+		return l_Popup;
 	}
 }

@@ -56,13 +56,9 @@ public class ProfileManager : MonoBehaviour
 		ProgressionManager.Instance.oPreferenceControlType = (CameraController.EControllerType)l_Progression.GetAttributeAsInt("controlType");
 
 		// Le son prend les volumes sauves des le menu
-		if (FabricManagerExt.Instance)
-		{
-			FabricManagerExt.Instance.AjustMusicVolume(OptionsManager.Instance.mVolume);
-			FabricManagerExt.Instance.AjustSfxVolume(OptionsManager.Instance.mSoundFX);
-		}
+		FabricManagerExt.Instance.AjustMusicVolume(OptionsManager.Instance.mVolume);
+		FabricManagerExt.Instance.AjustSfxVolume(OptionsManager.Instance.mSoundFX);
 
-		m_Achievements.Clear();
 		foreach (XmlNode l_Achievement in l_Root.GetChild("Achievements").GetChildList())
 		{
 			m_Achievements.Add(l_Achievement.GetAttribute("name"));

@@ -5,7 +5,6 @@ using UnityEngine;
 /// La marge gauche (basse) compte depuis le bord gauche (bas) ; la droite (haute) compte depuis l'autre
 /// bord quand elle est seule donnee sur son axe.
 /// </summary>
-[ExecuteInEditMode]
 public class StyleSheet : MonoBehaviour
 {
 	public enum displayType
@@ -28,16 +27,12 @@ public class StyleSheet : MonoBehaviour
 	/// </summary>
 	public float width;
 
-	private bool m_DisplayComplete = false;
 	private float m_LastLeft, m_LastRight, m_LastBottom, m_LastTop;
 
 	/// <summary>
 	/// Vrai une fois l'element place au moins une fois.
 	/// </summary>
-	public bool DisplayComplete
-	{
-		get { return m_DisplayComplete; }
-	}
+	public bool DisplayComplete { get; private set; }
 
 	void Start()
 	{
@@ -55,7 +50,7 @@ public class StyleSheet : MonoBehaviour
 	{
 		m_LastLeft = margin_left; m_LastRight = margin_right; m_LastBottom = margin_bottom; m_LastTop = margin_top;
 		transform.position = GetButtonPosWithMargin(CameraSheet, display, zIndex, margin_left / 100f, margin_right / 100f, margin_bottom / 100f, margin_top / 100f);
-		m_DisplayComplete = true;
+		DisplayComplete = true;
 	}
 
 	/// <summary>

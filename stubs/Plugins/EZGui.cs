@@ -28,80 +28,47 @@ public class SpriteText : MonoBehaviour
 	}
 }
 
-// Base des sprites : taille, camera de rendu, cache
+// Base des sprites : taille. Rien n'est dessine : camera, cache et animations ne sont pas lus
 public class SpriteRoot : MonoBehaviour
 {
 	public float width;
 	public float height;
-	public Camera renderCamera;
-	protected bool m_Hidden;
 
-	public void SetCamera(Camera c) { renderCamera = c; }
+	public void SetCamera(Camera c) { }
 
-	public void Hide(bool tf)
-	{
-		m_Hidden = tf;
-		Renderer l_Renderer = GetComponent<Renderer>();
-		if (l_Renderer != null) l_Renderer.enabled = !tf;
-	}
-
-	public bool IsHidden() { return m_Hidden; }
+	public void Hide(bool tf) { }
 }
 
-// Retient l'animation jouee (par nom ou par index)
 public class PackedSprite : SpriteRoot
 {
-	public string m_CurAnim = "";
-	public List<string> m_AnimsPlayed = new List<string>();
+	public void PlayAnim(string name) { }
 
-	public void PlayAnim(string name)
-	{
-		m_CurAnim = name;
-		m_AnimsPlayed.Add(name);
-	}
+	public void PlayAnim(int index) { }
 
-	public void PlayAnim(int index) { PlayAnim(index.ToString()); }
-
-	public void DoAnim(int index) { PlayAnim(index.ToString()); }
+	public void DoAnim(int index) { }
 }
 
 public class AutoSpriteControlBase : SpriteRoot, IUIObject
 {
 	public string text = "";
-	protected bool m_ControlIsEnabled = true;
 
-	public virtual string Text
+	public string Text
 	{
 		get { return text; }
 		set { text = value; }
 	}
-
-	public virtual bool controlIsEnabled
-	{
-		get { return m_ControlIsEnabled; }
-		set { m_ControlIsEnabled = value; }
-	}
 }
 
+// L'etat du bouton n'est pas lu
 public class UIButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, DISABLED = 3 }
 
-	public CONTROL_STATE controlState = CONTROL_STATE.NORMAL;
+	public void SetControlState(CONTROL_STATE s) { }
 
-	public void SetControlState(CONTROL_STATE s) { controlState = s; }
+	public void SetState(int i) { }
 
-	public void SetState(int i) { controlState = (CONTROL_STATE)i; }
-
-	public override bool controlIsEnabled
-	{
-		get { return m_ControlIsEnabled; }
-		set
-		{
-			m_ControlIsEnabled = value;
-			controlState = value ? CONTROL_STATE.NORMAL : CONTROL_STATE.DISABLED;
-		}
-	}
+	public bool controlIsEnabled { set { } }
 }
 
 // Valeur 0..1 ; les delegues sont appeles quand la valeur change
@@ -132,7 +99,6 @@ public class UISlider : AutoSpriteControlBase
 public class UIScrollList : MonoBehaviour, IUIObject
 {
 	protected List<GameObject> m_Items = new List<GameObject>();
-	public int m_ScrolledTo;
 
 	public int Count { get { return m_Items.Count; } }
 
@@ -146,11 +112,11 @@ public class UIScrollList : MonoBehaviour, IUIObject
 
 	public void ClearList(bool destroy)
 	{
-		if (destroy)
-			foreach (GameObject l_Item in m_Items)
-				if (l_Item != null) Destroy(l_Item);
+		// les appelants detruisent toujours les objets
+		foreach (GameObject l_Item in m_Items)
+			if (l_Item != null) Destroy(l_Item);
 		m_Items.Clear();
 	}
 
-	public void ScrollToItem(int index, float scrollTime) { m_ScrolledTo = index; }
+	public void ScrollToItem(int index, float scrollTime) { }
 }

@@ -10,13 +10,12 @@ namespace Fabric
 	{
 		public readonly string Name;
 		public readonly EventAction Action;
-		public readonly object Parameter;
 		public readonly GameObject Target;
 		public readonly float Time;
 
-		public PostedEvent(string name, EventAction action, object parameter, GameObject target, float time)
+		public PostedEvent(string name, EventAction action, GameObject target, float time)
 		{
-			Name = name; Action = action; Parameter = parameter; Target = target; Time = time;
+			Name = name; Action = action; Target = target; Time = time;
 		}
 	}
 
@@ -45,7 +44,7 @@ namespace Fabric
 
 		public bool PostEvent(string eventName, EventAction action, object parameter, GameObject parentGameObject)
 		{
-			PostedEvent l_Event = new PostedEvent(eventName, action, parameter, parentGameObject, UnityEngine.Time.realtimeSinceStartup);
+			PostedEvent l_Event = new PostedEvent(eventName, action, parentGameObject, UnityEngine.Time.realtimeSinceStartup);
 			Posted.Add(l_Event);
 			System.Console.WriteLine("[Audio] " + eventName + " " + action + (parameter != null ? " " + parameter : ""));
 			switch (action)

@@ -3,11 +3,8 @@ using UnityEngine;
 
 public static class GameCenterController
 {
-	public static int LeaderboardRequests;
-
 	public static void ViewLeaderboard()
 	{
-		LeaderboardRequests++;
 		Debug.Log("GameCenter: ViewLeaderboard");
 	}
 }

@@ -2,11 +2,10 @@
 using System;
 using System.Collections.Generic;
 
+// Le produit n'est pas lu
 public class GooglePurchase
 {
-	public string productId;
-
-	public GooglePurchase(string i_ProductId) { productId = i_ProductId; }
+	public GooglePurchase(string i_ProductId) { }
 }
 
 public static class GoogleIABManager

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, easeInOutSine }
+	public enum EaseType { easeInOutSine }
 
 	enum Kind { Move, Rotate, Fade }
 
@@ -34,7 +34,7 @@ public class iTween : MonoBehaviour
 		iTween l_Tween = target.AddComponent<iTween>();
 		l_Tween.m_Kind = kind;
 		l_Tween.m_Args = new Hashtable(args);
-		l_Tween.m_Time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
+		l_Tween.m_Time = Convert.ToSingle(args["time"]);
 		s_Tweens.Add(l_Tween);
 	}
 
@@ -57,11 +57,6 @@ public class iTween : MonoBehaviour
 
 	void OnDestroy() { s_Tweens.Remove(this); }
 
-	float Arg(string key, float current)
-	{
-		return m_Args.ContainsKey(key) ? Convert.ToSingle(m_Args[key]) : current;
-	}
-
 	// Valeurs de depart prises au premier pas, comme iTween au lancement
 	void Begin()
 	{
@@ -69,19 +64,19 @@ public class iTween : MonoBehaviour
 		if (m_Kind == Kind.Move)
 		{
 			m_From = transform.position;
-			m_To = m_Args.ContainsKey("position") ? (Vector3)m_Args["position"] : m_From;
-			m_To = new Vector3(Arg("x", m_To.x), Arg("y", m_To.y), Arg("z", m_To.z));
+			m_To = (Vector3)m_Args["position"];
 		}
 		else if (m_Kind == Kind.Rotate)
 		{
+			// les appelants ne tournent qu'autour de z
 			m_From = transform.eulerAngles;
-			m_To = new Vector3(Arg("x", m_From.x), Arg("y", m_From.y), Arg("z", m_From.z));
+			m_To = new Vector3(m_From.x, m_From.y, Convert.ToSingle(m_Args["z"]));
 		}
 		else
 		{
 			Renderer l_Renderer = GetComponentInChildren<Renderer>();
 			m_AlphaFrom = l_Renderer != null ? l_Renderer.material.color.a : 1f;
-			m_AlphaTo = Arg("alpha", m_AlphaFrom);
+			m_AlphaTo = Convert.ToSingle(m_Args["alpha"]);
 		}
 	}
 
@@ -98,15 +93,12 @@ public class iTween : MonoBehaviour
 		if (!m_Args.ContainsKey("oncomplete")) return;
 		GameObject l_Target = m_Args.ContainsKey("oncompletetarget") ? (GameObject)m_Args["oncompletetarget"] : gameObject;
 		if (l_Target == null) return;
-		if (m_Args.ContainsKey("oncompleteparams"))
-			l_Target.SendMessage((string)m_Args["oncomplete"], m_Args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
-		else
-			l_Target.SendMessage((string)m_Args["oncomplete"], SendMessageOptions.DontRequireReceiver);
+		l_Target.SendMessage((string)m_Args["oncomplete"], SendMessageOptions.DontRequireReceiver);
 	}
 
 	float Ease(float t)
 	{
-		if (m_Args.ContainsKey("easetype") && (EaseType)m_Args["easetype"] == EaseType.easeInOutSine)
+		if (m_Args.ContainsKey("easetype"))
 			return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
 		return t;
 	}

@@ -5,10 +5,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319, Mouse0 = 323 }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum TouchPhase { Began, Moved, Ended = 3 }
+	public enum KeyCode { Escape = 27 }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 
 	public struct Touch
 	{
@@ -24,28 +23,25 @@ namespace UnityEngine
 	{
 		static Touch[] s_Touches = new Touch[0];
 		static bool[] s_Held = new bool[3], s_WasHeld = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
-		static HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_Pressed = new HashSet<KeyCode>(), s_KeysDown = new HashSet<KeyCode>(), s_PrevKeys = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>(), s_KeysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; set; }
 		public static Vector3 acceleration { get; set; }
 
 		// as Unity on a phone: the first touch also drives the mouse (position, button 0)
 		public static void SetTouches(params Touch[] touches)
 		{
-			s_Touches = touches ?? new Touch[0];
+			s_Touches = touches;
 			s_Held[0] = s_Touches.Length > 0;
 			if (s_Touches.Length > 0) mousePosition = s_Touches[0].position;
 		}
 		public static void SetMouseButton(int button, bool down) { s_Held[button] = down; }
 		public static void PressKey(KeyCode k) { s_Pressed.Add(k); }
-		public static void SetKey(KeyCode k, bool held) { if (held) s_Keys.Add(k); else s_Keys.Remove(k); }
 
 		public static int touchCount { get { return s_Touches.Length; } }
-		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static Touch GetTouch(int i) { return s_Touches[i]; }
 		public static bool GetMouseButton(int b) { return s_Held[b]; }
 		public static bool GetMouseButtonDown(int b) { return s_Down[b]; }
 		public static bool GetMouseButtonUp(int b) { return s_Up[b]; }
-		public static bool GetKey(KeyCode k) { return s_Keys.Contains(k) || s_KeysDown.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_KeysDown.Contains(k); }
 
 		// edges seen by this frame
@@ -53,15 +49,13 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < 3; i++) { s_Down[i] = s_Held[i] && !s_WasHeld[i]; s_Up[i] = !s_Held[i] && s_WasHeld[i]; s_WasHeld[i] = s_Held[i]; }
 			s_KeysDown = new HashSet<KeyCode>(s_Pressed);
-			foreach (KeyCode k in s_Keys) if (!s_PrevKeys.Contains(k)) s_KeysDown.Add(k);
-			s_PrevKeys = new HashSet<KeyCode>(s_Keys);
 			s_Pressed.Clear();
 		}
 		internal static void Reset()
 		{
 			s_Touches = new Touch[0];
 			s_Held = new bool[3]; s_WasHeld = new bool[3]; s_Down = new bool[3]; s_Up = new bool[3];
-			s_Keys.Clear(); s_Pressed.Clear(); s_KeysDown.Clear(); s_PrevKeys.Clear();
+			s_Pressed.Clear(); s_KeysDown.Clear();
 			mousePosition = acceleration = Vector3.zero;
 		}
 	}
@@ -69,9 +63,8 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 960, height = 640;
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-		public static void SetResolution(int w, int h, bool fullscreen = true) { width = w; height = h; }
+		public static ScreenOrientation orientation;
+		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
 
 	public static class Application
@@ -84,14 +77,13 @@ namespace UnityEngine
 		}
 		public static string loadedLevelName = "";
 		public static bool QuitRequested;
-		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static void Quit() { QuitRequested = true; Console.Out.WriteLine("Application.Quit"); }
 		public static void LoadLevel(string name) { FrameLoop.RequestLoad(name); }
-		internal static void Reset() { s_DataPath = null; loadedLevelName = ""; QuitRequested = false; platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English; }
+		internal static void Reset() { s_DataPath = null; loadedLevelName = ""; QuitRequested = false; }
 	}
 
-	public enum SystemLanguage { Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Unknown = 42 }
+	public enum SystemLanguage { English = 10 }
 
 	public static class Debug
 	{
@@ -100,10 +92,8 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.Out.WriteLine("[Error] " + Line(message)); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		static string Line(object m) { return (m == null ? "Null" : m.ToString()).Replace("\r", "").Replace('\n', ' '); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
 	public class TextAsset : Object
@@ -129,21 +119,17 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, null); }
 		public static Object Load(string path, Type type)
 		{
-			if (s_Prefabs.TryGetValue(path, out GameObject go) && go && (type == null || type == typeof(GameObject) || type == typeof(Object))) return go;
-			if (type == null || type == typeof(TextAsset) || type == typeof(Object))
+			if (type == null && s_Prefabs.TryGetValue(path, out GameObject go) && go) return go;
+			if (type == null || type == typeof(TextAsset))
 				foreach (string ext in new[] { ".xml", ".txt" })
 				{
 					string f = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
 					if (File.Exists(f)) return new TextAsset(File.ReadAllText(f)) { name = Path.GetFileName(path) };
 				}
-			string folder = path.Split('/')[0];
-			if (type == null) type = folder.StartsWith("Material") ? typeof(Material) : folder.StartsWith("Texture") ? typeof(Texture2D) : null;
-			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(2, 2) { name = Path.GetFileName(path) };
-			if (type == typeof(Material)) return new Material(Shader.Find("Diffuse")) { name = Path.GetFileName(path) };
-			if (type == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) };
+			if (type == typeof(Texture2D)) return new Texture2D(2, 2) { name = Path.GetFileName(path) };
+			if (type == null && path.StartsWith("Material")) return new Material(Shader.Find("Diffuse")) { name = Path.GetFileName(path) };
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static void UnloadUnusedAssets() { }
 	}
 
@@ -165,7 +151,7 @@ namespace UnityEngine
 					foreach (string line in File.ReadAllLines(f))
 					{
 						string[] p = line.Trim().Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
-						if (p.Length == 2 && !line.TrimStart().StartsWith("#") && int.TryParse(p[0], out int n)) s_Names[p[1].Trim()] = n;
+						if (p.Length == 2 && int.TryParse(p[0], out int n)) s_Names[p[1].Trim()] = n;
 					}
 				return s_Names;
 			}

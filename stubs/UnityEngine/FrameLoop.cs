@@ -11,15 +11,12 @@ namespace UnityEngine
 		public static float deltaTime, time, realtimeSinceStartup, fixedTime;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		internal static void Reset() { deltaTime = time = realtimeSinceStartup = fixedTime = 0; timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0; }
+		internal static void Reset() { deltaTime = time = realtimeSinceStartup = fixedTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForSeconds { internal float m_Seconds; public WaitForSeconds(float seconds) { m_Seconds = seconds; } }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
@@ -27,7 +24,6 @@ namespace UnityEngine
 		internal bool m_Done;
 		internal float m_WakeTime;
 		internal int m_WakeFrame;
-		internal Coroutine m_Waiting;
 		internal static List<Coroutine> s_All = new List<Coroutine>();
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
@@ -45,28 +41,17 @@ namespace UnityEngine
 			return c;
 		}
 		internal void Stop() { m_Done = true; m_Owner.m_Coroutines.Remove(this); s_All.Remove(this); }
-		internal bool Due { get { return (m_Waiting == null || m_Waiting.m_Done) && Time.time >= m_WakeTime && Time.frameCount >= m_WakeFrame; } }
+		internal bool Due { get { return Time.time >= m_WakeTime && Time.frameCount >= m_WakeFrame; } }
+		// the scripts yield null, a number or WaitForSeconds: the next frame, or once the seconds have passed
 		internal void Advance()
 		{
-			m_Waiting = null;
 			bool more;
 			try { more = m_Routine.MoveNext(); }
 			catch (Exception e) { Messages.Report(e); more = false; }
 			if (m_Done) return;
-			if (!more)
-			{
-				// a coroutine waiting on this one resumes in the same frame
-				Stop();
-				foreach (Coroutine p in s_All.ToArray()) if (p.m_Waiting == this && !p.m_Done && p.m_WakeFrame <= Time.frameCount + 1) p.Advance();
-				return;
-			}
-			object y = m_Routine.Current;
+			if (!more) { Stop(); return; }
 			m_WakeFrame = Time.frameCount + 1;
-			m_WakeTime = 0;
-			if (y is WaitForSeconds w) m_WakeTime = Time.time + w.m_Seconds;
-			else if (y is Coroutine c) m_Waiting = c;
-			else if (y is IEnumerator e) m_Waiting = Start(m_Owner, e, null);
-			if (m_Waiting != null && m_Waiting.m_Done) m_WakeFrame = Time.frameCount;
+			m_WakeTime = m_Routine.Current is WaitForSeconds w ? Time.time + w.m_Seconds : 0;
 		}
 	}
 
@@ -74,17 +59,11 @@ namespace UnityEngine
 	{
 		internal static List<GameObject> s_Objects = new List<GameObject>();
 		internal static List<Component> s_Components = new List<Component>();
-		internal static List<Invocation> s_Invokes = new List<Invocation>();
-		static List<(Object, float)> s_ToDestroy = new List<(Object, float)>();
-		internal class Invocation { internal MonoBehaviour m_Target; internal string m_Method; internal float m_Time, m_Repeat; }
+		static List<Object> s_ToDestroy = new List<Object>();
 
+		// live active components of a type
 		internal static IEnumerable<Object> Live(Type t)
 		{
-			if (t == typeof(GameObject) || t == typeof(Object))
-			{
-				foreach (GameObject go in s_Objects.ToArray()) if (go.IsLive && go.activeInHierarchy) yield return go;
-				if (t == typeof(GameObject)) yield break;
-			}
 			foreach (Component c in s_Components.ToArray())
 				if (!c.m_Destroyed && t.IsInstanceOfType(c) && c.gameObject.IsLive && c.gameObject.activeInHierarchy) yield return c;
 		}
@@ -120,12 +99,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void DestroyLater(Object o, float t) { s_ToDestroy.Add((o, Time.time + t)); }
+		// Destroy: at the end of the frame
+		internal static void DestroyLater(Object o) { s_ToDestroy.Add(o); }
 		internal static void FlushDestroy()
 		{
-			List<(Object, float)> due = s_ToDestroy.FindAll(d => d.Item2 <= Time.time);
-			s_ToDestroy.RemoveAll(d => d.Item2 <= Time.time);
-			foreach (var d in due) DestroyNow(d.Item1);
+			Object[] due = s_ToDestroy.ToArray();
+			s_ToDestroy.Clear();
+			foreach (Object o in due) DestroyNow(o);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -146,9 +126,8 @@ namespace UnityEngine
 					t.gameObject.m_LiveActive = false;
 				}
 			}
-			else if (o is Transform tr) DestroyNow(tr.gameObject);
-			else if (o is Component c) Remove(c);
-			else o.m_Destroyed = true;
+			// the scripts destroy game objects and their own components
+			else Remove((Component)o);
 		}
 
 		static void Remove(Component c)
@@ -158,7 +137,6 @@ namespace UnityEngine
 			{
 				mb.SetEnabledState(false);
 				mb.StopAllCoroutines();
-				s_Invokes.RemoveAll(i => i.m_Target == mb);
 				if (mb.m_Awoken) Messages.Call(mb, "OnDestroy");
 			}
 			c.gameObject.m_Components.Remove(c);
@@ -170,7 +148,8 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (!original) throw new ArgumentException("The thing you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+			// the scripts instantiate game objects and light probes
+			GameObject src = original as GameObject;
 			if (src == null) return original.CloneAsset();
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<(Component, Component)> pairs = new List<(Component, Component)>();
@@ -182,7 +161,7 @@ namespace UnityEngine
 			foreach (var (a, b) in pairs) CopyFields(a, b, map);
 			foreach (Transform t in copy.transform.AllInHierarchy()) t.gameObject.m_LiveActive = false;
 			RefreshActive(copy);
-			return original is Component ? map[original] : copy;
+			return copy;
 		}
 
 		static Transform CloneTree(Transform src, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
@@ -222,7 +201,7 @@ namespace UnityEngine
 			for (Type k = t; k != null && k != stop && k != typeof(object); k = k.BaseType)
 				foreach (FieldInfo f in k.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType)) continue;
+					if (!f.IsPublic || !Serializable(f.FieldType)) continue;
 					f.SetValue(b, CloneValue(f.GetValue(a), map));
 				}
 		}
@@ -273,7 +252,6 @@ namespace UnityEngine
 				if (go.transform.parent == null) try { DestroyNow(go); } catch (Exception e) { Debug.LogError(e); }
 			s_Objects.Clear();
 			s_Components.Clear();
-			s_Invokes.Clear();
 			s_ToDestroy.Clear();
 			Coroutine.s_All.Clear();
 		}
@@ -299,17 +277,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunCoroutinesAndInvokes()
+		internal static void RunCoroutines()
 		{
-			foreach (Invocation i in s_Invokes.ToArray())
-			{
-				if (!s_Invokes.Contains(i) || Time.time < i.m_Time) continue;
-				if (i.m_Repeat >= 0) i.m_Time += Math.Max(i.m_Repeat, 1e-4f); else s_Invokes.Remove(i);
-				if (!i.m_Target) { s_Invokes.Remove(i); continue; }
-				MethodInfo m = Messages.Find(i.m_Target.GetType(), i.m_Method, 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + i.m_Target.GetType().Name + "." + i.m_Method + " couldn't be called.");
-				else Messages.Invoke(i.m_Target, m, null);
-			}
 			foreach (Coroutine c in Coroutine.s_All.ToArray())
 				if (!c.m_Done && c.Due) c.Advance();
 		}
@@ -342,7 +311,7 @@ namespace UnityEngine
 				Time.deltaTime = frameDelta;
 				Scene.StartPending();
 				Scene.CallAll("Update");
-				Scene.RunCoroutinesAndInvokes();
+				Scene.RunCoroutines();
 				Animation.TickAll(Time.deltaTime);
 				Scene.CallAll("LateUpdate");
 				Scene.FlushDestroy();
@@ -351,7 +320,7 @@ namespace UnityEngine
 			if (s_PendingLevel != null) { string l = s_PendingLevel; s_PendingLevel = null; LoadLevelNow(l); }
 		}
 
-		public static void Frames(int n, float deltaTime = 1f / 30f) { for (int i = 0; i < n; i++) Step(deltaTime); }
+		public static void Frames(int n) { for (int i = 0; i < n; i++) Step(1f / 30f); }
 
 		internal static void RequestLoad(string level)
 		{
@@ -376,8 +345,6 @@ namespace UnityEngine
 			Input.Reset();
 			Physics.gravity = new Vector3(0, -9.81f, 0);
 			Application.Reset();
-			Screen.width = 960;
-			Screen.height = 640;
 			LightmapSettings.lightProbes = null;
 			s_PendingLevel = null;
 		}

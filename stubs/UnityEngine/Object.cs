@@ -29,28 +29,19 @@ namespace UnityEngine
 		public override int GetHashCode() { return m_InstanceID; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static void Destroy(Object o) { Destroy(o, 0f); }
-		public static void Destroy(Object o, float t) { if (o) Scene.DestroyLater(o, t); }
-		public static void DestroyObject(Object o) { Destroy(o, 0f); }
-		public static void DestroyObject(Object o, float t) { Destroy(o, t); }
+		public static void Destroy(Object o) { if (o) Scene.DestroyLater(o); }
+		public static void DestroyObject(Object o) { Destroy(o); }
 		public static void DestroyImmediate(Object o) { if (o) Scene.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
-			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-			if (go) go.transform.root.gameObject.m_DontDestroy = true;
+			GameObject go = o as GameObject ?? ((Component)o).gameObject;
+			go.transform.root.gameObject.m_DontDestroy = true;
 		}
 
 		public static Object Instantiate(Object original) { return Scene.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Scene.Clone(original, position, rotation); }
-		// non-scene objects (materials, light probes...): a plain copy
+		// non-scene objects (light probes): a plain copy
 		internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.m_InstanceID = s_NextId++; return o; }
-
-		public static Object FindObjectOfType(Type t)
-		{
-			foreach (Object o in Scene.Live(t)) return o;
-			return null;
-		}
-		public static Object[] FindObjectsOfType(Type t) { return new List<Object>(Scene.Live(t)).ToArray(); }
 	}
 
 	public sealed class GameObject : Object
@@ -62,9 +53,7 @@ namespace UnityEngine
 		int m_Layer;
 		public int layer { get { return m_Layer; } set { if (value < 0 || value > 31) Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]"); else m_Layer = value; } }
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, null) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			m_Transform = new Transform();
@@ -72,7 +61,6 @@ namespace UnityEngine
 			m_Components.Add(m_Transform);
 			Scene.s_Objects.Add(this);
 			m_LiveActive = true;
-			if (components != null) foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return m_Transform; } }
@@ -85,7 +73,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			Scene.RefreshActive(this);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type t)
 		{
@@ -109,11 +96,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string typeName)
-		{
-			foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == typeName) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type t) { List<Component> l = new List<Component>(); foreach (Component c in m_Components) if (!c.m_Destroyed && t.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
 		public T[] GetComponents<T>() where T : Component { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c); }
 		public Component GetComponentInChildren(Type t)
@@ -123,30 +105,17 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false)
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
 		{
 			List<Component> l = new List<Component>();
 			foreach (Transform tr in transform.AllInHierarchy())
 				if (includeInactive || tr.gameObject.activeInHierarchy) l.AddRange(tr.gameObject.GetComponents(t));
 			return l.ToArray();
 		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c); }
 
-		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(this, method, value, options, value != null); }
-		public void SendMessage(string method, SendMessageOptions options) { Messages.Send(this, method, null, options, false); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (Transform t in transform.AllInHierarchy()) if (t.gameObject.activeInHierarchy) any |= Messages.Send(t.gameObject, method, value, SendMessageOptions.DontRequireReceiver, value != null);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
-		}
-		public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = transform; t != null; t = t.parent) any |= Messages.Send(t.gameObject, method, value, SendMessageOptions.DontRequireReceiver, value != null);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
-		}
+		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(this, method, value, options); }
+		public void SendMessage(string method, SendMessageOptions options) { Messages.Send(this, method, null, options); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -185,29 +154,16 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject?.transform; } }
 		public override string name { get { return m_GameObject != null ? m_GameObject.name : base.name; } set { if (m_GameObject != null) m_GameObject.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
+		public string tag { set { m_GameObject.tag = value; } }
 		public Component GetComponent(Type t) { return m_GameObject.GetComponent(t); }
 		public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(string typeName) { return m_GameObject.GetComponent(typeName); }
-		public Component[] GetComponents(Type t) { return m_GameObject.GetComponents(t); }
-		public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Messages.Send(m_GameObject, method, value, options, value != null); }
-		public void SendMessage(string method, SendMessageOptions options) { Messages.Send(m_GameObject, method, null, options, false); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(method, value, options); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { m_GameObject.BroadcastMessage(method, null, options); }
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(method, value, options); }
 		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public Animation animation { get { return m_GameObject.animation; } }
-		public Camera camera { get { return m_GameObject.camera; } }
 		public Collider collider { get { return m_GameObject.collider; } }
 		public AudioSource audio { get { return m_GameObject.audio; } }
-		public ParticleEmitter particleEmitter { get { return m_GameObject.particleEmitter; } }
 
 		// built-in components: a copy of their state, references inside the cloned hierarchy remapped
 		internal virtual Component CloneComponent() { return (Component)CloneAsset(); }
@@ -257,16 +213,10 @@ namespace UnityEngine
 			return Coroutine.Start(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Name == methodName) c.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in m_Coroutines.ToArray()) if (c.m_Routine == routine) c.Stop(); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
-		public void Invoke(string methodName, float time) { Scene.s_Invokes.Add(new Scene.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.time + time, m_Repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scene.s_Invokes.Add(new Scene.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.time + time, m_Repeat = repeatRate }); }
-		public void CancelInvoke() { Scene.s_Invokes.RemoveAll(i => i.m_Target == this); }
-		public void CancelInvoke(string methodName) { Scene.s_Invokes.RemoveAll(i => i.m_Target == this && i.m_Method == methodName); }
-		public bool IsInvoking() { return Scene.s_Invokes.Exists(i => i.m_Target == this); }
-		public bool IsInvoking(string methodName) { return Scene.s_Invokes.Exists(i => i.m_Target == this && i.m_Method == methodName); }
+		// nothing is ever Invoked: there is nothing to cancel
+		public void CancelInvoke(string methodName) { }
 	}
 
 	public class ScriptableObject : Object { }
@@ -295,25 +245,22 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static object Call(MonoBehaviour mb, string name)
+		internal static void Call(MonoBehaviour mb, string name)
 		{
 			MethodInfo m = Find(mb.GetType(), name, 0);
-			return m == null ? null : Invoke(mb, m, null);
+			if (m != null) Invoke(mb, m, null);
 		}
 
-		internal static object Invoke(object target, MethodInfo m, object[] args)
+		static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
 			try
 			{
-				object r = m.Invoke(target, args);
-				if (r is IEnumerator e && target is MonoBehaviour mb && m.Name != "OnDestroy" && m.Name != "OnDisable") Coroutine.Start(mb, e, m.Name);
-				return r;
+				if (m.Invoke(mb, args) is IEnumerator e && m.Name != "OnDestroy" && m.Name != "OnDisable") Coroutine.Start(mb, e, m.Name);
 			}
 			catch (TargetInvocationException ex) when (ex.InnerException != null)
 			{
 				// as Unity: the exception is logged and the frame goes on
 				Report(ex.InnerException);
-				return null;
 			}
 		}
 
@@ -323,12 +270,12 @@ namespace UnityEngine
 			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + at);
 		}
 
-		// on every MonoBehaviour of the object (Unity calls disabled ones too); returns whether any receiver existed
-		internal static bool Send(GameObject go, string name, object value, SendMessageOptions options, bool hasArg)
+		// on every MonoBehaviour of the object (Unity calls disabled ones too)
+		internal static void Send(GameObject go, string name, object value, SendMessageOptions options)
 		{
-			bool any = false;
+			bool any = false, hasArg = value != null;
 			// as Unity: inactive objects get no message
-			Component[] all = go != null && !go.m_Destroyed && go.activeInHierarchy ? go.m_Components.ToArray() : new Component[0];
+			Component[] all = !go.m_Destroyed && go.activeInHierarchy ? go.m_Components.ToArray() : new Component[0];
 			foreach (Component c in all)
 			{
 				if (!(c is MonoBehaviour mb) || c.m_Destroyed) continue;
@@ -352,16 +299,12 @@ namespace UnityEngine
 				Invoke(mb, m, args);
 			}
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
-			return any;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }
 
 namespace UnityEngine.Scripting

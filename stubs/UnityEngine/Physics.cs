@@ -4,43 +4,36 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { VelocityChange = 2 }
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezePosition = 14 }
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = ~4;
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask = DefaultRaycastLayers)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Object o in Scene.Live(typeof(Collider)))
 			{
 				Collider c = (Collider)o;
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				if (c.IntersectRay(ray, out float d, out Vector3 n) && d <= distance)
 					hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c });
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
 		{
-			RaycastHit[] all = RaycastAll(ray, distance, layerMask);
+			RaycastHit[] all = RaycastAll(new Ray(origin, direction), distance, layerMask);
 			hit = all.Length > 0 ? all[0] : new RaycastHit();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out RaycastHit h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out RaycastHit h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(origin, direction, out RaycastHit h, distance, layerMask); }
 	}
 
 	public struct RaycastHit
@@ -49,31 +42,26 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
-		public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider) { this.point = point; this.normal = normal; this.thisCollider = thisCollider; this.otherCollider = otherCollider; }
+		public Vector3 point;
+		// the normal and the colliders are not read
+		public ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider) { this.point = point; }
 	}
 
 	public class Collision
 	{
-		public Collision(Collider other, ContactPoint[] contacts, Vector3 relativeVelocity) { collider = other; this.contacts = contacts ?? new ContactPoint[0]; this.relativeVelocity = relativeVelocity; }
+		// the relative velocity is not read
+		public Collision(Collider other, ContactPoint[] contacts, Vector3 relativeVelocity) { collider = other; this.contacts = contacts; }
 		public Collider collider { get; private set; }
 		public ContactPoint[] contacts { get; private set; }
-		public Vector3 relativeVelocity { get; private set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Collider : Component
 	{
-		bool m_Enabled = true;
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger;
 		public Rigidbody attachedRigidbody
 		{
@@ -125,29 +113,18 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
-		internal override void LocalBox(out Vector3 c, out Vector3 h) { c = center; h = Vector3.one * radius; }
+		internal override void LocalBox(out Vector3 c, out Vector3 h) { c = Vector3.zero; h = Vector3.one * radius; }
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		internal override void LocalBox(out Vector3 c, out Vector3 h)
-		{
-			c = center;
-			h = Vector3.one * radius;
-			h[direction] = Math.Max(radius, height * 0.5f);
-		}
-	}
+	// the scripts only test for the type; the host builds none
+	public class CapsuleCollider : Collider { }
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
+		public float angularDrag;
+		public bool isKinematic, useGravity, freezeRotation, detectCollisions;
 		public RigidbodyConstraints constraints;
 		bool m_Sleeping;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -155,21 +132,11 @@ namespace UnityEngine
 		public void Sleep() { m_Sleeping = true; velocity = angularVelocity = Vector3.zero; }
 		public void WakeUp() { m_Sleeping = false; }
 		public bool IsSleeping() { return m_Sleeping; }
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic) return;
 			m_Sleeping = false;
-			velocity += Change(force, mode);
-		}
-		Vector3 Change(Vector3 f, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: return f / mass * Time.fixedDeltaTime;
-				case ForceMode.Acceleration: return f * Time.fixedDeltaTime;
-				case ForceMode.Impulse: return f / mass;
-				default: return f;
-			}
+			velocity += force;
 		}
 	}
 

@@ -134,8 +134,6 @@ static class Program
 	// one frame with a finger down (the mouse follows the finger, as on a device)
 	static void Finger(Vector2 i_Pos, Vector2 i_Delta, TouchPhase i_Phase)
 	{
-		Input.mousePosition = i_Pos;
-		Input.SetMouseButton(0, i_Phase != TouchPhase.Ended);
 		Input.SetTouches(new Touch { fingerId = 0, position = i_Pos, deltaPosition = i_Delta, deltaTime = m_FRAME, phase = i_Phase, tapCount = 1 });
 		Step(1);
 	}
@@ -143,7 +141,6 @@ static class Program
 	static void Lift()
 	{
 		Input.SetTouches();
-		Input.SetMouseButton(0, false);
 	}
 
 	static void Step(int n)

@@ -231,18 +231,9 @@ static class LevelScene
 		Make.Mesh(l_Patch, "SnowPatch");
 		l_Patch.AddComponent<SetWeakMode>().sKind = "SnowPatch";
 
-		// TNT and the blast it leaves
-		GameObject l_Tnt = Make.Root("TNT", 9, 6);
-		Make.Body(l_Tnt);
-		Make.Box(l_Tnt, false);
-		Make.MeshChild(l_Tnt, "Mesh", "TNT");
-		InteractiveObjectTNT l_TntIO = l_Tnt.AddComponent<InteractiveObjectTNT>();
-		Trap(l_TntIO, 4, 500, FabricManagerExt.SoundEvent.BoulderSmash);
-		l_TntIO.crushableObjectsID = new[] { 0 };
-		l_TntIO.mMoveAxis_Y = true;
-		l_TntIO.destroyFX = Prefabs.Get("FX/FX_TNTBlast");
-		l_TntIO.m_Color_A = Color.red;
-		l_TntIO.m_Color_B = Color.white;
+		// two TNT, the second in reach of the blast the first leaves
+		Tnt("TNT", 9, 6);
+		Tnt("TNT_2", 6, 6);
 
 		// fire pit: a mouth and a flame that grows with its trigger
 		GameObject l_Fire = Make.Root("FirePit", -9, -5);
@@ -334,6 +325,21 @@ static class LevelScene
 		Trap(l_Swap.AddComponent<SwapLayoutOnFlip>(), 11, 0, FabricManagerExt.SoundEvent.None);
 		GameObject l_Probe = Make.Root("ProbeAnchor", -4, 0);
 		l_Probe.AddComponent<ChangeProbeAchor>().m_MeshLevel = Make.MeshChild(l_Probe, "Mesh", "Statue").transform;
+	}
+
+	static void Tnt(string i_Name, float x, float y)
+	{
+		GameObject l_Tnt = Make.Root(i_Name, x, y);
+		Make.Body(l_Tnt);
+		Make.Box(l_Tnt, false);
+		Make.MeshChild(l_Tnt, "Mesh", "TNT");
+		InteractiveObjectTNT l_TntIO = l_Tnt.AddComponent<InteractiveObjectTNT>();
+		Trap(l_TntIO, 4, 500, FabricManagerExt.SoundEvent.BoulderSmash);
+		l_TntIO.crushableObjectsID = new[] { 0 };
+		l_TntIO.mMoveAxis_Y = true;
+		l_TntIO.destroyFX = Prefabs.Get("FX/FX_TNTBlast");
+		l_TntIO.m_Color_A = Color.red;
+		l_TntIO.m_Color_B = Color.white;
 	}
 
 	// boulder or crusher (moves on y only), with its wall hit detector

@@ -53,9 +53,10 @@ static class Program
 
 	static readonly Dictionary<string, string> s_Usage = new Dictionary<string, string>
 	{
-		{ "load", "load <scene>" }, { "frames", "frames <n>" }, { "tap", "tap <x> <y>" }, { "drag", "drag <x1> <y1> <x2> <y2> <frames>" },
+		{ "frames", "frames <n>" }, { "tap", "tap <x> <y>" }, { "drag", "drag <x1> <y1> <x2> <y2> <frames>" },
+		{ "pinch", "pinch <x> <y> <gap1> <gap2> <frames>" },
 		{ "key", "key <KeyCode>" }, { "tilt", "tilt <x> <y> <z>" }, { "send", "send <object> <method> [int|float|text]" },
-		{ "touch", "touch <objectA> <objectB>" }, { "show", "show <object>" }
+		{ "touch", "touch <objectA> <objectB> [enter|stay|exit]" }, { "push", "push <object> <vx> <vy> <vz>" }, { "show", "show <object>" }
 	};
 
 	internal static void Run(string[] a)
@@ -72,10 +73,6 @@ static class Program
 		}
 		switch (a[0])
 		{
-			case "load":
-				Select(a[1]);
-				ApplicationManager.Instance.LoadLevel(a[1], 0f);
-				break;
 			case "frames": Step(int.Parse(a[1])); break;
 			case "tap":
 				Vector2 l_Tap = new Vector2(F(a[1]), F(a[2]));
@@ -96,6 +93,7 @@ static class Program
 				Finger(l_To, Vector2.zero, TouchPhase.Ended);
 				Lift();
 				break;
+			case "pinch": Pinch(new Vector2(F(a[1]), F(a[2])), F(a[3]), F(a[4]), Math.Max(1, int.Parse(a[5]))); break;
 			case "key":
 				if (!Enum.TryParse(a[1], true, out KeyCode l_Key))
 				{
@@ -107,26 +105,15 @@ static class Program
 				break;
 			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), F(a[3])); break;
 			case "send": Send(a); break;
-			case "touch": Touch(a[1], a[2]); break;
+			case "touch":
+				if (a.Length > 3 && a[3] != "enter" && a[3] != "stay" && a[3] != "exit")
+					Console.WriteLine("[Host] usage: " + l_Usage);
+				else
+					Touch(a[1], a[2], a.Length > 3 ? char.ToUpper(a[3][0]) + a[3].Substring(1) : "Enter");
+				break;
+			case "push": Push(a[1], new Vector3(F(a[2]), F(a[3]), F(a[4]))); break;
 			case "show": Show(a[1]); break;
 		}
-	}
-
-	// as the section screen does before it loads a level: that level and its section become the current ones
-	// (the tutorial scenes play as level 0)
-	static void Select(string i_Scene)
-	{
-		CurrentDataManager l_Data = CurrentDataManager.Instance;
-		int l_Level = i_Scene.StartsWith("Aztec_TutorialLevel_") ? 0 : -1;
-		for (int i = 0; i < l_Data.StaticLevelList.Length; i++)
-			if (l_Data.StaticLevelList[i].LevelName == i_Scene)
-				l_Level = i;
-		if (l_Level < 0)
-			return;
-		for (int i = 0; i < l_Data.StaticSectionList.Length; i++)
-			if (l_Level >= l_Data.StaticSectionList[i].FirstLevel && l_Level < l_Data.StaticSectionList[i].LastLevel)
-				l_Data.CurrentSection = i;
-		l_Data.CurrentLevel = l_Level;
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -136,6 +123,23 @@ static class Program
 	{
 		Input.SetTouches(new Touch { fingerId = 0, position = i_Pos, deltaPosition = i_Delta, deltaTime = m_FRAME, phase = i_Phase, tapCount = 1 });
 		Step(1);
+	}
+
+	// two fingers about i_Center, their gap going from i_From to i_To (a pinch zoom)
+	static void Pinch(Vector2 i_Center, float i_From, float i_To, int i_Frames)
+	{
+		float l_Prev = i_From;
+		for (int i = 0; i <= i_Frames + 1; i++)
+		{
+			float l_Gap = i == 0 ? i_From : i_From + (i_To - i_From) * Math.Min(1f, (float)i / i_Frames);
+			TouchPhase l_Phase = i == 0 ? TouchPhase.Began : i > i_Frames ? TouchPhase.Ended : TouchPhase.Moved;
+			Vector2 l_Half = new Vector2(l_Gap / 2f, 0f), l_Delta = new Vector2((l_Gap - l_Prev) / 2f, 0f);
+			Input.SetTouches(new Touch { fingerId = 0, position = i_Center - l_Half, deltaPosition = Vector2.zero - l_Delta, deltaTime = m_FRAME, phase = l_Phase, tapCount = 1 },
+				new Touch { fingerId = 1, position = i_Center + l_Half, deltaPosition = l_Delta, deltaTime = m_FRAME, phase = l_Phase, tapCount = 1 });
+			Step(1);
+			l_Prev = l_Gap;
+		}
+		Lift();
 	}
 
 	static void Lift()
@@ -177,8 +181,9 @@ static class Program
 			go.SendMessage(a[2], l_Arg);
 	}
 
-	// physics contact: trigger enter on both sides when one collider is a trigger, else collision enter on both
-	static void Touch(string i_A, string i_B)
+	// physics contact in a phase (Enter, Stay, Exit): trigger messages on both sides when one collider is a trigger,
+	// else collision messages on both
+	static void Touch(string i_A, string i_B, string i_Phase)
 	{
 		GameObject l_A = GameObject.Find(i_A), l_B = GameObject.Find(i_B);
 		if (l_A == null || l_B == null)
@@ -194,15 +199,26 @@ static class Program
 		}
 		if (l_CA.isTrigger || l_CB.isTrigger)
 		{
-			Deliver(l_CA, "OnTriggerEnter", l_CB);
-			Deliver(l_CB, "OnTriggerEnter", l_CA);
+			Deliver(l_CA, "OnTrigger" + i_Phase, l_CB);
+			Deliver(l_CB, "OnTrigger" + i_Phase, l_CA);
 			return;
 		}
 		Vector3 l_Point = (Closest(l_CA.bounds, l_CB.transform.position) + Closest(l_CB.bounds, l_CA.transform.position)) * 0.5f;
 		Vector3 l_Normal = (l_CA.transform.position - l_CB.transform.position).normalized;
 		Vector3 l_Velocity = Velocity(l_CA) - Velocity(l_CB);
-		Deliver(l_CA, "OnCollisionEnter", new Collision(l_CB, new[] { new ContactPoint(l_Point, l_Normal, l_CA, l_CB) }, l_Velocity));
-		Deliver(l_CB, "OnCollisionEnter", new Collision(l_CA, new[] { new ContactPoint(l_Point, -l_Normal, l_CB, l_CA) }, -l_Velocity));
+		Deliver(l_CA, "OnCollision" + i_Phase, new Collision(l_CB, new[] { new ContactPoint(l_Point, l_Normal, l_CA, l_CB) }, l_Velocity));
+		Deliver(l_CB, "OnCollision" + i_Phase, new Collision(l_CA, new[] { new ContactPoint(l_Point, -l_Normal, l_CB, l_CA) }, -l_Velocity));
+	}
+
+	// the velocity the physics would have given the object's body
+	static void Push(string i_Name, Vector3 i_Velocity)
+	{
+		GameObject go = GameObject.Find(i_Name);
+		Rigidbody l_Body = go != null ? go.rigidbody ?? go.GetComponentInChildren<Rigidbody>() : null;
+		if (l_Body == null)
+			Console.WriteLine(go == null ? "[Host] no active object " + i_Name : "[Host] no rigidbody on " + i_Name);
+		else
+			l_Body.velocity = i_Velocity;
 	}
 
 	// an inactive or destroyed object has no collider any more

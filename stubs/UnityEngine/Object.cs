@@ -279,7 +279,8 @@ namespace UnityEngine
 			foreach (Component c in all)
 			{
 				if (!(c is MonoBehaviour mb) || c.m_Destroyed) continue;
-				MethodInfo m = Find(c.GetType(), name, hasArg ? 1 : 0) ?? Find(c.GetType(), name, -1);
+				// as Unity: a value reaches a method that takes one parameter or none; no value, only one that takes none
+				MethodInfo m = Find(c.GetType(), name, hasArg ? 1 : 0) ?? (hasArg ? Find(c.GetType(), name, 0) : null);
 				if (m == null) continue;
 				any = true;
 				ParameterInfo[] ps = m.GetParameters();
@@ -293,7 +294,6 @@ namespace UnityEngine
 						try { v = pt.IsEnum ? Enum.ToObject(pt, v) : Convert.ChangeType(v, pt); }
 						catch (Exception) { Debug.LogError("SendMessage " + name + ": the argument does not fit " + c.GetType().Name + "." + name); continue; }
 					}
-					if (v == null && pt.IsValueType) v = Activator.CreateInstance(pt);
 					args = new[] { v };
 				}
 				Invoke(mb, m, args);

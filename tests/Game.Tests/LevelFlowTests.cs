@@ -8,10 +8,11 @@ public class LevelFlowTests
 	static string Out { get { return Harness.Output.ToString(); } }
 	static bool Active(string i_Path) { return GameObject.Find(i_Path) != null; }
 
-	// the level loaded as the host does, the digger in, the start tap and the dead frames after it
-	static void Start(string i_Level)
+	// the level opened and entered from the menus, the digger in, the start tap and the dead frames after it
+	static void Start(int i_Level)
 	{
-		Harness.Do("load " + i_Level, "frames 60", "tap 480 320", "frames 20");
+		Harness.Enter(i_Level);
+		Harness.Do("frames 60", "tap 480 320", "frames 20");
 	}
 
 	static string Saved(int i_Level)
@@ -39,7 +40,8 @@ public class LevelFlowTests
 	public void Chrono_RunsFromTheStartTap()
 	{
 		Harness.Boot();
-		Harness.Do("load Aztec_Level_02", "frames 60", "tap 5 5", "frames 30");
+		Harness.Enter(1);
+		Harness.Do("frames 60", "tap 5 5", "frames 30");
 		Assert.Equal(0f, GameMaster.Instance.CurrentTimer);
 		Assert.True(Active("HUDGameScreen/Content/TapToStart"));
 
@@ -56,7 +58,7 @@ public class LevelFlowTests
 	public void Control_TurnsTheLevel(bool i_Tilt)
 	{
 		Harness.Boot();
-		Start("Aztec_Level_02");
+		Start(1);
 		Assert.Equal(0f, GameMaster.Instance.transform.eulerAngles.z);
 		if (i_Tilt)
 			Harness.Do("send HUDGameScreen ButtonMotionOnOnClick", "tilt 1 0 0", "frames 5");
@@ -69,11 +71,27 @@ public class LevelFlowTests
 			Assert.InRange(GameMaster.Instance.transform.eulerAngles.z, 240f, 300f);
 	}
 
+	// two fingers zoom within the level's limits; the profile keeps the zoom reached
+	[Fact]
+	public void Pinch_ZoomsWithinItsLimits_TheProfileKeepsIt()
+	{
+		Harness.Boot();
+		Start(1);
+		Harness.Do("pinch 480 320 100 500 60");
+		Assert.Equal(4.5f, OptionsManager.Instance.mZoomLevel);
+		Harness.Do("pinch 480 320 500 100 5");
+		Assert.Equal(7f, OptionsManager.Instance.mZoomLevel, 3);
+		Harness.Do("pinch 480 320 500 100 20");
+		Assert.Equal(11f, OptionsManager.Instance.mZoomLevel);
+		Harness.Do("send HUDGameScreen ButtonPauseOnClick", "send PopupManager/PausePopup ButtonQuitOnClick", "frames 5", "send MainMenuScreen Button_BACK_OnClick", "send PopupManager/ConfirmPopup ButtonYesOnClick");
+		Assert.Contains("zoomLevel=\"11\"", File.ReadAllText(Path.Combine(Harness.Data, ProfileManager.m_PROFILE_XML_NAME)));
+	}
+
 	[Fact]
 	public void DoubleTap_FlipsTilesAndTheObjectsThatFollow()
 	{
 		Harness.Boot();
-		Start("Aztec_Level_02");
+		Start(1);
 		Assert.True(Active("Pit/Front_Pit") && Active("SwapLayout/Front_Layout") && Active("Gem_1"));
 		Assert.False(Active("Pit/Back_Pit") || Active("SwapLayout/Back_Layout") || Active("Gem_3"));
 
@@ -95,7 +113,7 @@ public class LevelFlowTests
 	public void Pause_StopsTimeUntilResume_QuitGoesToMenu()
 	{
 		Harness.Boot();
-		Start("Aztec_Level_02");
+		Start(1);
 		Harness.Do("key Escape");
 		Assert.Contains("[Log] Popup: PausePopup", Out);
 		Assert.True(PopupManager.Instance.popupOpen);
@@ -123,7 +141,7 @@ public class LevelFlowTests
 	// one run of level 1 to its relic and the victory screen; returns the saved line of the level
 	static string Finish(bool i_Idol, int i_Wait)
 	{
-		Start("Aztec_Level_02");
+		Start(1);
 		if (i_Idol)
 			Harness.Do("touch Player Gem_1", "touch Player Idol_0");
 		Harness.Do("frames " + i_Wait, "touch Player Relic", "frames 150");
@@ -148,7 +166,6 @@ public class LevelFlowTests
 	public void Relic_VictoryScreenSavesCompletionBestScoreAndUnlock()
 	{
 		Harness.Boot();
-		CurrentDataManager.Instance.DynamicLevelList[1].IsUnlock = true;
 
 		// without an idol the level is complete but the next one stays locked (idolNeeded 1)
 		string l_Run = Finish(false, 0);
@@ -175,14 +192,12 @@ public class LevelFlowTests
 	}
 
 	[Theory]
-	[InlineData("Aztec_Level_05", 4)]
-	[InlineData("WWest_Level_05", 14)]
-	public void LastLevelOfASection_CompletesItAndOpensTheNext(string i_Scene, int i_Level)
+	[InlineData(4)]
+	[InlineData(14)]
+	public void LastLevelOfASection_CompletesItAndOpensTheNext(int i_Level)
 	{
 		Harness.Boot();
-		CurrentDataManager.Instance.DynamicSectionList[i_Level / 5].IsUnlock = true;
-		CurrentDataManager.Instance.DynamicLevelList[i_Level].IsUnlock = true;
-		Start(i_Scene);
+		Start(i_Level);
 		Harness.Do("touch Player Gem_1", "touch Player Gem_2", "touch Player Idol_0", "touch Player Relic", "frames 150");
 		Assert.True(Active("VictoryScreen"));
 		string l_Xml = File.ReadAllText(Path.Combine(Harness.Data, CurrentDataManager.m_DYNAMIC_XML_NAME));
@@ -198,7 +213,7 @@ public class LevelFlowTests
 	public void Tutorial_LocksPermissionsDuringItsStepAndChainsToTheVictory()
 	{
 		Harness.Boot();
-		Harness.Do("load Aztec_TutorialLevel_01");
+		Harness.Enter(0);
 		DynamicTutorialManager l_Tuto = DynamicTutorialManager.Instance;
 		for (int i = 0; i < 90 && !l_Tuto.tutorialActive(); i++)
 			Harness.Do("frames 1");

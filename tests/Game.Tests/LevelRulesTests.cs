@@ -7,7 +7,8 @@ public class LevelRulesTests
 	static void Play()
 	{
 		Harness.Boot();
-		Harness.Do("load Aztec_Level_02", "frames 60", "tap 480 320", "frames 20");
+		Harness.Enter(1);
+		Harness.Do("frames 60", "tap 480 320", "frames 20");
 	}
 
 	// the host's commands; a script error (logged as Unity would) fails the test too
@@ -16,12 +17,9 @@ public class LevelRulesTests
 	static string Log { get { return Harness.Output.ToString(); } }
 	static T Get<T>(string i_Name) where T : Component { return Harness.Get<T>(i_Name); }
 
-	static void Place(string i_Name, float x, float y, float vx = 0, float vy = 0)
+	static void Place(string i_Name, float x, float y)
 	{
-		GameObject go = GameObject.Find(i_Name);
-		go.transform.position = new Vector3(x, y, 0);
-		if (go.rigidbody != null)
-			go.rigidbody.velocity = new Vector3(vx, vy, 0);
+		GameObject.Find(i_Name).transform.position = new Vector3(x, y, 0);
 	}
 
 	[Fact]
@@ -153,8 +151,8 @@ public class LevelRulesTests
 	{
 		Play();
 		Place("Player", -6, -5);
-		Place(i_Name, x, y, vx, vy);
-		Harness.Do("frames 1", "touch " + i_Name + " Player");
+		Place(i_Name, x, y);
+		Harness.Do("push " + i_Name + " " + vx + " " + vy + " 0", "frames 1", "touch " + i_Name + " Player");
 		Assert.Equal(i_Hurt ? 1 : 2, Hp);
 	}
 
@@ -176,11 +174,10 @@ public class LevelRulesTests
 	public void TntChain_FiveDeathsInOneWindowGiveBombed()
 	{
 		Play();
-		Object.Instantiate(GameObject.Find("TNT"));
 		Harness.Do("send TNT Die 0", "frames 63");
 		Assert.Contains("Exploded by TNT: 1", Log);
 		// a death before a TNT opens the window does not count
-		Harness.Do("touch FX_TNTBlast(Clone) Boulder", "touch FX_TNTBlast(Clone) TNT(Clone)");
+		Harness.Do("touch FX_TNTBlast(Clone) Boulder", "touch FX_TNTBlast(Clone) TNT_2");
 		foreach (string l_Victim in new[] { "Crusher", "Snowball", "MechPit", "IceWall" })
 			Harness.Do("touch FX_TNTBlast(Clone) " + l_Victim);
 		Assert.DoesNotContain("Bombed", Log);
@@ -209,16 +206,12 @@ public class LevelRulesTests
 	public void IceWall_BreaksUnderABigFastSnowballAlongItsAxis(bool i_Grow, float vx, float vy, bool i_Breaks)
 	{
 		Play();
-		Place("Snowball", -3, -3, 10, 0);
-		Collider l_Snow = GameObject.Find("SnowPatch").collider;
-		for (int i = 0; i < 60 && i_Grow; i++)
-		{
-			GameObject.Find("Snowball").SendMessage("OnTriggerStay", l_Snow);
-			FrameLoop.Step(Time.fixedDeltaTime);
-		}
+		Place("Snowball", -3, -3);
+		Harness.Do("push Snowball 10 0 0");
+		for (int i = 0; i < 90 && i_Grow; i++)
+			Harness.Do("touch Snowball SnowPatch stay", "frames 1");
 		Assert.Equal(i_Grow, Get<InteractiveObjectSnowball>("Snowball").SnowSize > 0.75f);
-		Place("Snowball", -3, -3, vx, vy);
-		Harness.Do("frames 1", "touch Snowball IceWall", "frames 1");
+		Harness.Do("push Snowball " + vx + " " + vy + " 0", "frames 1", "touch Snowball IceWall", "frames 1");
 		Assert.Equal(!i_Breaks, On("IceWall"));
 	}
 
@@ -254,7 +247,8 @@ public class LevelRulesTests
 	public void Blades_TurnFromTheFirstTap_AndCut()
 	{
 		Harness.Boot();
-		Harness.Do("load Aztec_Level_02", "frames 60");
+		Harness.Enter(1);
+		Harness.Do("frames 60");
 		HingeJoint l_Hinge = Get<HingeJoint>("Blades");
 		Assert.False(l_Hinge.useMotor);
 		Harness.Do("tap 480 320", "frames 20");
@@ -281,7 +275,7 @@ public class LevelRulesTests
 		Assert.False(On("Snowball/BoulderSpike/SpikePatch_1"));
 	}
 
-	// the gate locks on the side it closes, but not over something lying in it
+	// the gate locks on the side it closes, but not over something lying in it (until it leaves)
 	[Fact]
 	public void SlideGate_LocksUnlessSomethingIsInIt()
 	{
@@ -292,5 +286,7 @@ public class LevelRulesTests
 		Assert.True(On("SlideGate/Locker"));
 		Harness.Do("touch SlideGate/Trigger Player", "tap 480 320", "tap 480 320", "frames 60", "tap 480 320", "tap 480 320", "frames 60");
 		Assert.False(On("SlideGate/Locker"));
+		Harness.Do("touch SlideGate/Trigger Player exit", "tap 480 320", "tap 480 320", "frames 60", "tap 480 320", "tap 480 320", "frames 60");
+		Assert.True(On("SlideGate/Locker"));
 	}
 }

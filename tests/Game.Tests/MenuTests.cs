@@ -55,6 +55,8 @@ public class MenuTests
 		GoogleIAB.Requests.Clear();
 		Harness.Do("send MainMenuScreen ButtonBuyFullOnClick", "frames 5");
 		Assert.Equal(new[] { "full_game" }, GoogleIAB.Requests);
+		// a message with no value does not reach the billing handler, which takes one
+		Program.Run("send PurchaseManager PurchaseSucceeded".Split(' '));
 		Assert.False(ProgressionManager.Instance.m_FullGame);
 		Assert.True(Shown("MainMenuScreen/Content/BuyFullGameBtn"));
 		Harness.Boot(Harness.Data);

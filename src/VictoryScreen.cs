@@ -33,7 +33,8 @@ public class VictoryScreen : UIScreen
 		m_ScoreText.Text = ScoreLine("id_VictoryScreen_Label_Traps", l_Data.TrapScore, l_Data.TrapScoreMult)
 			+ ScoreLine("id_VictoryScreen_Label_Collectables", l_Data.CollectableScore, l_Data.CollectableScoreMult)
 			+ ScoreLine("id_VictoryScreen_Label_Time", l_Data.TimeScore, l_Data.TimeScoreMult)
-			+ LocalizationManager.Instance.GetString("id_VictoryScreen_Label_Idols") + ": " + l_Data.m_IdolCollected + "/" + CurrentDataManager.m_MAX_IDOL_BY_LVL;
+			+ LocalizationManager.Instance.GetString("id_VictoryScreen_Label_Idols") + ": " + l_Data.m_IdolCollected + "/" + CurrentDataManager.m_MAX_IDOL_BY_LVL
+			+ " (" + NewIdolCount() + " " + LocalizationManager.Instance.GetString("id_VictoryScreen_Label_NewIdols") + ")";
 		m_TotalText.Text = LocalizationManager.Instance.GetString("id_VictoryScreen_Label_Total") + ": " + l_Total + " $\n"
 			+ LocalizationManager.Instance.GetString("id_VictoryScreen_Label_BestScore") + ": " + l_Data.CurrentDynamicLevelInfo.BestScore + " $";
 		m_ContinueBtn.Text = LocalizationManager.Instance.GetString("id_VictoryScreen_Button_Continue");
@@ -47,6 +48,21 @@ public class VictoryScreen : UIScreen
 	private string ScoreLine(string i_Key, float i_Score, float i_Mult)
 	{
 		return LocalizationManager.Instance.GetString(i_Key) + ": " + (int)i_Score + " x" + i_Mult + "\n";
+	}
+
+	/// <summary>
+	/// Idoles trouvees ce passage et absentes de LastIdolList (celles d'avant, que GameMaster.EndLevel garde).
+	/// </summary>
+	private int NewIdolCount()
+	{
+		bool[] l_Found = CurrentDataManager.Instance.CurrentDynamicLevelInfo.CurrentIdolInfo.IdolFoundedList;
+		int l_Count = 0;
+		for (int i = 0; i < l_Found.Length; i++)
+		{
+			if (l_Found[i] && !CurrentDataManager.Instance.LastIdolList[i])
+				l_Count++;
+		}
+		return l_Count;
 	}
 
 	/// <summary>

@@ -133,4 +133,41 @@ public class MenuTests
 		Harness.Do("send HelpScreen ButtonBackOnClick", "send MainMenuScreen ButtonHelpOnClick", "frames 5", "send HelpScreen ButtonBackOnClick", "send MainMenuScreen ButtonHelpOnClick", "frames 20");
 		Assert.Equal(15, l_List.Count);
 	}
+
+	// a section open and not yet played plays its unlock effect, its god ray on and the others off; once played, no more
+	[Fact]
+	public void SectionScreen_PlaysTheUnlockOfASectionNotYetPlayed()
+	{
+		const string l_Cards = "SectionScreen/Content/ScrollList/Section";
+		int Unlocks() => Fabric.EventManager.Instance.Posted.FindAll(e => e.Name == "Unlock" && e.Action == Fabric.EventAction.PlaySound).Count;
+		Harness.Boot();
+		Harness.Do("send MainMenuScreen ButtonPlayOnClick", "frames 2");
+		Assert.Equal(1, Unlocks());
+		Assert.True(Shown(l_Cards + "0/FxUnlock") && Harness.Get<ParticleEmitter>(l_Cards + "0/FxGodRay").emit);
+		Assert.False(Shown(l_Cards + "1/FxUnlock") || Harness.Get<ParticleEmitter>(l_Cards + "1/FxGodRay").emit);
+
+		Harness.Do("send SectionScreen ButtonSectionOnClick 0", "send SectionScreen ButtonLevelOnClick 0", "frames 60",
+			"send HUDGameScreen ButtonPauseOnClick", "send PopupManager/PausePopup ButtonQuitOnClick", "send MainMenuScreen ButtonPlayOnClick", "frames 2");
+		Assert.Equal(1, Unlocks());
+		Assert.False(Shown(l_Cards + "0/FxUnlock") || Harness.Get<ParticleEmitter>(l_Cards + "0/FxGodRay").emit);
+	}
+
+	// the victory screen tells how many of the run's idols were not found before: a replay with one more idol has one new
+	[Fact]
+	public void VictoryScreen_TellsTheNewIdolsOfTheRun()
+	{
+		Harness.Boot();
+		CurrentDataManager.Instance.DynamicLevelList[1].IsUnlock = true;
+		Harness.Do("send MainMenuScreen ButtonPlayOnClick");
+		foreach (string l_Run in new[] { "Idol_0|Idols: 1/3 (1 new)", "Idol_0 Idol_1|Idols: 2/3 (1 new)" })
+		{
+			string[] l_Idols = l_Run.Split('|');
+			Harness.Do("send SectionScreen ButtonSectionOnClick 0", "send SectionScreen ButtonLevelOnClick 1", "frames 60", "tap 480 320", "frames 20", "touch Player Gem_1", "touch Player Gem_2");
+			foreach (string l_Idol in l_Idols[0].Split(' '))
+				Harness.Do("touch Player " + l_Idol);
+			Harness.Do("touch Player Relic", "frames 150");
+			Assert.EndsWith(l_Idols[1], Harness.Get<SpriteText>("VictoryScreen/Content/ScoreText").Text);
+			Harness.Do("send VictoryScreen ButtonContinueOnClick");
+		}
+	}
 }

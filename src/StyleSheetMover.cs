@@ -48,9 +48,7 @@ public class StyleSheetMover : MonoBehaviour
 		speed.bot = (startPosition.bot - endPosition.bot) / timeToMove;
 		speed.top = (startPosition.top - endPosition.top) / timeToMove;
 		
-		// margin is a class, so this shares the startPosition object, and stepping currentPosition
-		// also changes startPosition.
-		currentPosition = startPosition;
+		currentPosition = new margin { left = startPosition.left, right = startPosition.right, bot = startPosition.bot, top = startPosition.top };
 	}
 	
 	// Update is called once per frame
@@ -106,6 +104,7 @@ public class StyleSheetMover : MonoBehaviour
 		else
 		{
 			transitionIN = false;
+			inPlace = true;
 		}
 	}
 	
@@ -117,6 +116,12 @@ public class StyleSheetMover : MonoBehaviour
 			if (Mathf.Abs (buttonSS.margin_left - startPosition.left) > 0.1f)
 			{
 				buttonSS.margin_left += speed.left;
+			}
+			else
+			{
+				// Back at the start: the next askTransition slides in again.
+				currentPosition.left = startPosition.left;
+				transitionOUT = inPlace = false;
 			}
 			break;
 		}

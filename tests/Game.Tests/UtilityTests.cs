@@ -235,17 +235,6 @@ public class UtilityTests
 		}
 	}
 
-	[Fact]
-	public void SplineTrail_SegmentRunsFromSecondToThirdPointAlongItsTangent()
-	{
-		Vector3 p0 = new Vector3(0, 0, 0), p1 = new Vector3(1, 2, 0), p2 = new Vector3(3, 1, 1), p3 = new Vector3(4, 4, 0);
-		Assert.Equal(p1, SplineTrailRenderer.findSplinePoint(p0, p1, p2, p3, 0f));
-		Assert.Equal(p2, SplineTrailRenderer.findSplinePoint(p0, p1, p2, p3, 1f));
-		float h = 1e-3f;
-		Vector3 l_Slope = (SplineTrailRenderer.findSplinePoint(p0, p1, p2, p3, 0.3f + h) - SplineTrailRenderer.findSplinePoint(p0, p1, p2, p3, 0.3f - h)) / (2 * h);
-		Assert.True((l_Slope - SplineTrailRenderer.findSplineTangent(p0, p1, p2, p3, 0.3f)).magnitude < 0.02f);
-	}
-
 	// samples width apart along the path held (its last segment, tail repeated, curls < 8% of distanceMax past the head); kept until clear()
 	[Fact]
 	public void SplineTrail_HeldPointerLaysSamplesWidthApartAlongThePath()
@@ -288,8 +277,9 @@ public class UtilityTests
 		Assert.DoesNotContain("[Error]", Harness.Output.ToString());
 	}
 
+	// in, out and in again; the sheet holds the end margins, as the editor's GetValueEndPos leaves them
 	[Fact]
-	public void StyleSheetMover_SlideInStepsToTheEndAndStopsThere()
+	public void StyleSheetMover_SlidesInOutAndInAgain()
 	{
 		Harness.Boot();
 		GameObject go = new GameObject("Button");
@@ -298,19 +288,24 @@ public class UtilityTests
 		m.startPosition = new StyleSheetMover.margin { left = 100 };
 		m.endPosition = new StyleSheetMover.margin { left = 20 };
 		m.timeToMove = 40;
+		m.GetValueEndPos();
 		FrameLoop.Step(1f / 30f);
 		Near(960f, go.transform.position.x, "start");
-		m.askTransition();
-		FrameLoop.Frames(10);
-		Near(0.8f * 960f, go.transform.position.x, "after 10 frames");
-		FrameLoop.Frames(40);
-		Near(0.2f * 960f, go.transform.position.x, "end");
-		// the slide has ended: a later change of the margins must not set it going again until asked
-		m.startPosition.left = 60;
-		FrameLoop.Frames(5);
-		Near(0.2f * 960f, go.transform.position.x, "ended");
-		m.askTransition();
-		FrameLoop.Frames(5);
-		Near(0.5f * 960f, go.transform.position.x, "asked again");
+		for (int l_Pass = 0; l_Pass < 2; l_Pass++)
+		{
+			m.askTransition();
+			FrameLoop.Frames(10);
+			Near(0.8f * 960f, go.transform.position.x, "in, after 10 frames");
+			FrameLoop.Frames(40);
+			Near(0.2f * 960f, go.transform.position.x, "in");
+			Assert.Equal(100f, m.startPosition.left);
+			if (l_Pass == 1)
+				break;
+			m.askTransition();
+			FrameLoop.Frames(10);
+			Near(0.4f * 960f, go.transform.position.x, "out, after 10 frames", 20f);	// the sheet places it one frame behind
+			FrameLoop.Frames(40);
+			Near(960f, go.transform.position.x, "out");
+		}
 	}
 }

@@ -12,7 +12,7 @@ namespace XmlTool {
         private StringBuilder mText = new StringBuilder();
 
         /// <summary>
-        /// Parses the first element of iXml (after any <?xml ?>, comments, doctype and white space)
+        /// Parses the first element of iXml (after any <?xml ?>, comments and white space)
         /// and gives back in oRest the text that follows it.
         /// </summary>
         public XmlNode(string iXml, out string oRest) {
@@ -26,9 +26,9 @@ namespace XmlTool {
         }
 
         private void Parse(string iXml, ref int ioPos) {
-            // Prologue: on saute tout jusqu'au premier element (BOM compris)
+            // Prologue: on saute tout jusqu'au premier element
             while (true) {
-                while (ioPos < iXml.Length && (char.IsWhiteSpace(iXml[ioPos]) || iXml[ioPos] == '\uFEFF')) ioPos++;
+                while (ioPos < iXml.Length && char.IsWhiteSpace(iXml[ioPos])) ioPos++;
                 if (ioPos >= iXml.Length || iXml[ioPos] != '<') throw new FormatException("XmlNode: element expected at " + ioPos);
                 if (!SkipMarkup(iXml, ref ioPos)) break;
             }
@@ -57,18 +57,13 @@ namespace XmlTool {
                 ioPos = lEnd + 1;
             }
 
-            // Contenu: texte, commentaires, CDATA, enfants, jusqu'a la balise fermante
+            // Contenu: texte, commentaires, enfants, jusqu'a la balise fermante
             while (true) {
                 int lLt = iXml.IndexOf('<', ioPos);
                 if (lLt < 0) throw new FormatException("XmlNode: missing </" + mName + ">");
                 mText.Append(Decode(iXml.Substring(ioPos, lLt - ioPos)));
                 ioPos = lLt;
-                if (string.CompareOrdinal(iXml, ioPos, "<![CDATA[", 0, 9) == 0) {
-                    int lEnd = iXml.IndexOf("]]>", ioPos, StringComparison.Ordinal);
-                    if (lEnd < 0) throw new FormatException("XmlNode: unclosed CDATA");
-                    mText.Append(iXml, ioPos + 9, lEnd - ioPos - 9);
-                    ioPos = lEnd + 3;
-                } else if (ioPos + 1 < iXml.Length && iXml[ioPos + 1] == '/') {
+                if (ioPos + 1 < iXml.Length && iXml[ioPos + 1] == '/') {
                     ioPos += 2;
                     string lClose = ReadName(iXml, ref ioPos);
                     if (lClose != mName) throw new FormatException("XmlNode: </" + lClose + "> closes <" + mName + ">");
@@ -82,12 +77,11 @@ namespace XmlTool {
             }
         }
 
-        // Saute <?...?>, <!--...--> et <!...>; false si c'est un element
+        // Saute <?...?> et <!--...-->; false si c'est un element
         private static bool SkipMarkup(string iXml, ref int ioPos) {
             string lEndMark;
             if (string.CompareOrdinal(iXml, ioPos, "<?", 0, 2) == 0) lEndMark = "?>";
             else if (string.CompareOrdinal(iXml, ioPos, "<!--", 0, 4) == 0) lEndMark = "-->";
-            else if (string.CompareOrdinal(iXml, ioPos, "<!", 0, 2) == 0) lEndMark = ">";
             else return false;
             int lEnd = iXml.IndexOf(lEndMark, ioPos + 2, StringComparison.Ordinal);
             if (lEnd < 0) throw new FormatException("XmlNode: unclosed markup at " + ioPos);

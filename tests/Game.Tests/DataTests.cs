@@ -138,9 +138,9 @@ public class DataTests
 		Assert.Equal(0f, l_Level.GetAttributeAsFloat("missing"));
 		Assert.False(l_Level.GetAttributeAsBool("missing"));
 
-		XmlNode n = new XmlParser().Parse("<?xml version=\"1.0\"?><!-- c --><a t=\"&lt;b&gt; &quot;c&quot; &amp;lt;\">R&amp;D <![CDATA[<x>]]><!-- d --><e/></a>");
+		XmlNode n = new XmlParser().Parse("<?xml version=\"1.0\"?><!-- c --><a t=\"&lt;b&gt; &quot;c&quot; &amp;lt;\">R&amp;D<!-- d --><e/></a>");
 		Assert.Equal("<b> \"c\" &lt;", n.GetAttribute("t"));
-		Assert.Equal("R&D <x>", n.GetElement());
+		Assert.Equal("R&D", n.GetElement());
 		Assert.Equal("e", n.GetChildList()[0].GetName());
 	}
 

@@ -159,12 +159,11 @@ public class MenuTests
 	public void VictoryScreen_TellsTheNewIdolsOfTheRun()
 	{
 		Harness.Boot();
-		CurrentDataManager.Instance.DynamicLevelList[1].IsUnlock = true;
-		Harness.Do("send MainMenuScreen ButtonPlayOnClick");
 		foreach (string l_Run in new[] { "Idol_0|Idols: 1/3 (1 new)", "Idol_0 Idol_1|Idols: 2/3 (1 new)" })
 		{
 			string[] l_Idols = l_Run.Split('|');
-			Harness.Do("send SectionScreen ButtonSectionOnClick 0", "send SectionScreen ButtonLevelOnClick 1", "frames 60", "tap 480 320", "frames 20", "touch Player Gem_1", "touch Player Gem_2");
+			Harness.Enter(1);
+			Harness.Do("frames 60", "tap 480 320", "frames 20", "touch Player Gem_1", "touch Player Gem_2");
 			foreach (string l_Idol in l_Idols[0].Split(' '))
 				Harness.Do("touch Player " + l_Idol);
 			Harness.Do("touch Player Relic", "frames 150");

@@ -131,7 +131,7 @@ static class Program
 		float l_Prev = i_From;
 		for (int i = 0; i <= i_Frames + 1; i++)
 		{
-			float l_Gap = i == 0 ? i_From : i_From + (i_To - i_From) * Math.Min(1f, (float)i / i_Frames);
+			float l_Gap = i_From + (i_To - i_From) * Math.Min(i, i_Frames) / i_Frames;
 			TouchPhase l_Phase = i == 0 ? TouchPhase.Began : i > i_Frames ? TouchPhase.Ended : TouchPhase.Moved;
 			Vector2 l_Half = new Vector2(l_Gap / 2f, 0f), l_Delta = new Vector2((l_Gap - l_Prev) / 2f, 0f);
 			Input.SetTouches(new Touch { fingerId = 0, position = i_Center - l_Half, deltaPosition = Vector2.zero - l_Delta, deltaTime = m_FRAME, phase = l_Phase, tapCount = 1 },

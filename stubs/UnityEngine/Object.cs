@@ -289,7 +289,7 @@ namespace UnityEngine
 				{
 					object v = value;
 					Type pt = ps[0].ParameterType;
-					if (v != null && !pt.IsInstanceOfType(v))
+					if (!pt.IsInstanceOfType(v))
 					{
 						try { v = pt.IsEnum ? Enum.ToObject(pt, v) : Convert.ChangeType(v, pt); }
 						catch (Exception) { Debug.LogError("SendMessage " + name + ": the argument does not fit " + c.GetType().Name + "." + name); continue; }

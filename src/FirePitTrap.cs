@@ -92,12 +92,14 @@ public class FirePitTrap : InteractiveObjectBase
 	public void OnDestroy()
 	{
 		Debug.Log("PLAY SOUND STOPPED ");
-		// Decrements even when this trap's sound was already stopped, so the shared count can drop
-		// below what the other fires hold.
-		GameMaster.Instance.FirePlaying --;
-		if (GameMaster.Instance.FirePlaying == 0)
+		// Only a trap whose sound is playing holds a place in the shared count.
+		if (m_FireSfxPlaying)
 		{
-			m_AudioManager.StopSFX_2D(FabricManagerExt.SoundEvent.Fire);
+			GameMaster.Instance.FirePlaying --;
+			if (GameMaster.Instance.FirePlaying == 0)
+			{
+				m_AudioManager.StopSFX_2D(FabricManagerExt.SoundEvent.Fire);
+			}
 		}
 		m_AudioManager.StopSFX_3D(FabricManagerExt.SoundEvent.FireStart, mMouth);
 		m_FireSfxPlaying = false;
@@ -165,9 +167,8 @@ public class FirePitTrap : InteractiveObjectBase
                     oSharedTexture[i] = oSharedMaterial[i].mainTexture;
                 }
             }
-            // If the first renderer's material name contains "Flame", slot 0 stays null and this
-            // throws.
-            oAllWhiteMat.mainTexture = oSharedMaterial[0].mainTexture;
+            // Flame renderers leave their slots null: the white material takes the first kept texture.
+            oAllWhiteMat.mainTexture = System.Array.Find(oSharedMaterial, m => m != null).mainTexture;
         }
     }
 
@@ -293,22 +294,24 @@ public class FirePitTrap : InteractiveObjectBase
 	// Coroutine to playsound
 	IEnumerator PlayFireSfx()
 	{
-		// If the trap flips away within 0.2 s, m_FireSfxPlaying is still false and StopFireSfx
-		// leaves this coroutine running.
+		// StopFireSfx stops this coroutine while it waits, if the trap flips away in the meantime.
 		yield return new WaitForSeconds(0.2f);
 		
-		m_FireSfxPlaying = true;		
 		// Play the fire start sound
 		m_AudioManager.PlaySFX_3D(FabricManagerExt.SoundEvent.FireStart, mMouth, 0);
 		
 		// Wait until the sound finish to play, bc it's 3d
         yield return new WaitForSeconds(m_StartPlayingTime);
-        // Play the loop fire sound
-        if (GameMaster.Instance.FirePlaying == 0)
-        {
-			m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.Fire, 0);
+		// Play the loop fire sound; a trap already counted (active since its start) is not counted twice
+		if (!m_FireSfxPlaying)
+		{
+			if (GameMaster.Instance.FirePlaying == 0)
+			{
+				m_AudioManager.PlaySFX_2D(FabricManagerExt.SoundEvent.Fire, 0);
+			}
+			GameMaster.Instance.FirePlaying ++;
 		}
-		GameMaster.Instance.FirePlaying ++;
+		m_FireSfxPlaying = true;
 
 	}
 	
@@ -316,11 +319,12 @@ public class FirePitTrap : InteractiveObjectBase
 	// Stop the playing of Fire Sfx 
 	void StopFireSfx()
 	{
+		// A coroutine still waiting to start the sound, and its start sound, are stopped too.
+		StopCoroutine("PlayFireSfx");
+		m_AudioManager.StopSFX_3D(FabricManagerExt.SoundEvent.FireStart, mMouth);
 		// The flag keeps FirePlaying from being decremented twice for one trap.
 		if(m_FireSfxPlaying == true)
 		{
-			m_AudioManager.StopSFX_3D(FabricManagerExt.SoundEvent.FireStart, mMouth);
-			
 			GameMaster.Instance.FirePlaying --;
 			if (GameMaster.Instance.FirePlaying == 0)
 			{
@@ -328,8 +332,6 @@ public class FirePitTrap : InteractiveObjectBase
 			}
 
 			m_FireSfxPlaying = false;
-			
-			StopCoroutine("PlayFireSfx");
 		}
 	}
 }

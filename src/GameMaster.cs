@@ -426,7 +426,7 @@ public class GameMaster : MonoBehaviour
         if (m_CurrentDestructTrap >= m_DestructibleTrap)
             mTrapsMultiplier = 2;
 
-        if (m_CurrentGemCount >= m_TotalGemCount - 1)
+        if (m_CurrentGemCount >= m_TotalGemCount)
             mCollectableMultiplier = 2;
 
         // Update Saved Current Dynamic Level

@@ -29,7 +29,7 @@ public class GearDoor : MonoBehaviour
 		}
 		else
 		{
-			this.Open(Color.white);
+			this.Open(mKeyColor);
 		}
 	}
 	

@@ -68,9 +68,9 @@ public class IceWall : InteractiveObjectBase
         if (killerIO.typeID == 3)
         {
             bool AngleFit = false;
-            // Direction of the killer's last velocity in degrees, folded to 0..180 by Abs, e.g.
-            // velocity (-1, 1) gives 135.
-            float ObjectAngle = Mathf.Abs(Mathf.Atan2(killerIO.LastVelocity.y, killerIO.LastVelocity.x) / Mathf.PI * 180);
+            // Direction of the killer's last velocity in degrees, folded to 0..180 as the wall's
+            // is, e.g. velocity (-1, 1) gives 135 and (-1, -1) gives 45.
+            float ObjectAngle = Mathf.Repeat(Mathf.Atan2(killerIO.LastVelocity.y, killerIO.LastVelocity.x) / Mathf.PI * 180, 180f);
             Debug.Log("ObjectAngle : " + ObjectAngle);
             if (Mathf.Abs(ObjectAngle - angleVector) < m_AngleBreakPrecision)
             {

@@ -56,11 +56,10 @@ public class InteractiveObjectBlast : InteractiveObjectBase
 
         PlayerInfo mPlayerInfo = gm.GetPlayerInfo();
 
-        // This tests the blast's own typeID, not the victim's, and scores otherIO whichever side
-        // was killed.
-        if (typeID != 0)
+        // The player (type 0) gives no points on death.
+        if (victimIO.typeID != 0)
         {
-            mPlayerInfo.AddScore(otherIO.valueOnDestroy, victim.transform.position, GameMaster.ScoreType.Traps);
+            mPlayerInfo.AddScore(victimIO.valueOnDestroy, victim.transform.position, GameMaster.ScoreType.Traps);
         }
 
         victim.SendMessage("Die", killerIO.typeID);

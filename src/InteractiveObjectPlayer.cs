@@ -241,13 +241,13 @@ public class InteractiveObjectPlayer : InteractiveObjectBase
 			// left, otherwise it is hurt.
 			if(!m_isPlayer ||  m_Hp < 1){
 
-				if(!m_isPlayer && GameMaster.Instance.CurrentTimer <= 30.0f){
+				if(!m_isPlayer && state != InteractiveObjectState.eStateDead && GameMaster.Instance.CurrentTimer <= 30.0f){
 					// thief kill with less then 30s
 					QuantityBasedStruct achData = new QuantityBasedStruct(AchievementConfig.ITEM.THIEFKILL, 1, 0);
 					AchievementManager.Instance.Notify(AchievementConfig.TYPE.QUANTITY_BASED, achData);
 				}
 
-				if(!m_isPlayer){
+				if(!m_isPlayer && state != InteractiveObjectState.eStateDead){
 					GameMaster.Instance.m_UnlockAchievementBeKind--;	// evil thief not kind
 				}
 

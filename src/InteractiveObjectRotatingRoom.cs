@@ -14,6 +14,7 @@ public class InteractiveObjectRotatingRoom : InteractiveObjectBase
 
 	protected override void CustomStart ()
 	{
+		m_AngularDragWhenRotating = rigidbody.angularDrag;
 		// Only the first room with m_MakeSoundRotating starts the shared loop, and it starts
 		// silent.
 		if (GameMaster.Instance.RotatingPlaying == false && m_MakeSoundRotating == true)

@@ -30,9 +30,9 @@ public class InteractiveObjectSlideGate : InteractiveObjectBase
 		m_MovingRigidbody = m_MovingBlock.rigidbody;
 
 		TileManager.Instance.AddLayouToFlip(this, true);
-		ShowFront ();
-
 		deactivateLock();
+
+		ShowFront ();
 	}
 	public override void ShowFront(){
 		// Turning off kinematic lets FixedUpdate slide the block to the new end position.

@@ -43,9 +43,9 @@ public class KeepPhysicsAwake : MonoBehaviour
 		}
 		else
 		{
-			// Restore happens only once the body is asleep, and the saved velocity is reapplied
-			// before waking it.
-			if (body.IsSleeping())
+			// Restore happens once the body is asleep or was stopped (something may have woken it
+			// meanwhile), and the saved velocity is reapplied before waking it.
+			if (body.IsSleeping() || bIsStop)
 			{
 				if(bIsStop == true && body.isKinematic == false)
 				{

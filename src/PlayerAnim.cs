@@ -413,9 +413,8 @@ public class PlayerAnim : MonoBehaviour
 
 	private void getRandomWinAnim()
 	{
-		// Integer Random.Range excludes the max, so this gives 0 to 4 and the sixth pickaxe
-		// variant is never chosen.
-		int nRand = Random.Range(0, 5);
+		// Integer Random.Range excludes the max, so this gives 0 to 5, one for each pickaxe variant.
+		int nRand = Random.Range(0, 6);
 
 		switch(nRand)
 		{
@@ -448,9 +447,9 @@ public class PlayerAnim : MonoBehaviour
 	{
 		if(animState == EAnimationState.eAnimIdle)
 		{
-			// Gives 0 to 7; rolls 0-5 all pick the first clip, so it plays about three quarters of
-			// the time and the fourth clip is never picked.
-			int nRand = Random.Range(0, 8);
+			// Gives 0 to 8; rolls 0-5 all pick the first clip, so it plays about two thirds of the
+			// time.
+			int nRand = Random.Range(0, 9);
 
 			if(nRand == nOldAnim)
 			{

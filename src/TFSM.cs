@@ -39,8 +39,7 @@ public class TFSM
 	{
 		if (client.CurrentState != null)
 		{
-			// The client's type must already have a registered state, or this lookup throws
-			// instead of returning null.
+			// A client type with no registered state reads as null.
 			StatesDictionary stateLibrary = states[client.GetType().ToString()] as StatesDictionary;
 			if (stateLibrary == null)
 				return;
@@ -164,6 +163,8 @@ public class TFSM
 	private class StatesDictionary : Dictionary<string, object> 
 	{
 		public bool ContainsValue(object aValue) { return base.ContainsValue(aValue); }
+		// An unknown key reads as null, as the callers' null checks expect.
+		public new object this[string aKey] { get { object aValue; TryGetValue(aKey, out aValue); return aValue; } }
 	}
 	#endregion
 }

@@ -160,9 +160,9 @@ public class TileManager : MonoBehaviour
 	/// </summary>
 	public void setWeakSetting(string sType,GameObject oElement,bool bWeakDevice)
 	{
-	 // If no MeshRenderer exists, the sharedMaterial reads in the switch below throw before the
-	 // null checks are reached.
+	 // Without a MeshRenderer there is no material to change.
 	 MeshRenderer oRenderer = oElement.GetComponentInChildren<MeshRenderer>();
+		if (oRenderer == null) return;
 		bool b = true;
 		
 		// An unknown sType leaves b true, so nothing is changed.

@@ -92,6 +92,11 @@ public class LevelFlowTests
 	{
 		Harness.Boot();
 		Start(1);
+		// a layout with no mesh under it (colliders only) flips too
+		GameObject l_Bare = new GameObject("BareLayout");
+		new GameObject("Front_Bare").transform.parent = l_Bare.transform;
+		new GameObject("Back_Bare").transform.parent = l_Bare.transform;
+		l_Bare.AddComponent<SwapLayoutOnFlip>();
 		Assert.True(Active("Pit/Front_Pit") && Active("SwapLayout/Front_Layout") && Active("Gem_1"));
 		Assert.False(Active("Pit/Back_Pit") || Active("SwapLayout/Back_Layout") || Active("Gem_3"));
 
@@ -101,7 +106,7 @@ public class LevelFlowTests
 		Harness.Do("touch Player Gem_2", "tap 480 320", "tap 480 320", "frames 20");
 		Assert.Equal("Back", TileManager.Instance.CurrentFlip);
 		Assert.Same(TileManager.Instance.oDefault_BackAchor, GameObject.Find("ProbeAnchor/Mesh").renderer.lightProbeAnchor);
-		Assert.True(Active("World/Tiles/Back_Props") && Active("World/Tiles/Tile_Floor/Back_Face") && Active("Pit/Back_Pit") && Active("SwapLayout/Back_Layout") && Active("Gem_3"));
+		Assert.True(Active("World/Tiles/Back_Props") && Active("World/Tiles/Tile_Floor/Back_Face") && Active("Pit/Back_Pit") && Active("SwapLayout/Back_Layout") && Active("BareLayout/Back_Bare") && Active("Gem_3"));
 		Assert.False(Active("World/Tiles/Front_Props") || Active("World/Tiles/Tile_Floor/Front_Face") || Active("Pit/Front_Pit") || Active("SwapLayout/Front_Layout") || Active("Gem_1"));
 
 		Harness.Do("frames 10", "tap 480 320", "tap 480 320", "frames 20");
@@ -219,13 +224,19 @@ public class LevelFlowTests
 			Harness.Do("frames 1");
 		Assert.True(l_Tuto.tutorialActive());
 		Assert.False(l_Tuto.canCollectGem() || l_Tuto.canCollectKey() || l_Tuto.canCollectRelic() || l_Tuto.canFall() || l_Tuto.canRotate() || l_Tuto.canFlip());
-		Harness.Do("touch Player Gem_1", "touch Player Relic", "send HUDGameScreen ButtonPauseOnClick");
+		Harness.Do("push Player 0 -3 0", "touch Player Gem_1", "touch Player Relic", "send HUDGameScreen ButtonPauseOnClick");
 		Assert.True(Active("Gem_1"));
 		Assert.False(GameMaster.Instance.LevelFinish);
 		Assert.DoesNotContain("PausePopup", Out);
 
-		// the sequence ends (wait, complete): no tutorial, every action allowed
-		Harness.Do("frames 2");
+		// the sequence ends (wait, complete): no tutorial, every action allowed; the digger held
+		// meanwhile (a contact may wake it) gets its fall back
+		Harness.Do("frames 1");
+		Rigidbody l_Body = GameObject.Find("Player").rigidbody;
+		Assert.True(l_Body.IsSleeping());
+		l_Body.WakeUp();
+		Harness.Do("frames 1");
+		Assert.Equal(-3f, l_Body.velocity.y);
 		Assert.False(l_Tuto.tutorialActive());
 		Assert.True(l_Tuto.canCollectGem() && l_Tuto.canCollectRelic() && l_Tuto.canFall());
 		Harness.Do("touch Player Gem_1");

@@ -186,15 +186,24 @@ public class LevelRulesTests
 		Assert.Contains("[Log] Notification: Bombed", Log);
 	}
 
+	// the fire pit highlighted from the start (its first renderer a flame), its loop sound counted once
 	[Fact]
-	public void FirePit_BurnsOnItsSideOnly()
+	public void FirePit_BurnsOnItsSideOnly_ItsLoopStopsWithIt()
 	{
-		Play();
-		Harness.Do("frames 80");
+		Harness.Boot();
+		Harness.Enter(1);
+		GameMaster.Instance.mGlowFeatures = 2;
+		Get<MeshRenderer>("FirePit/Base").sharedMaterial.name = "FlameBase";
+		Harness.Do("frames 60", "tap 480 320", "frames 100");
 		BoxCollider l_Flame = Get<BoxCollider>("FirePit");
 		Assert.Equal(3.5f, l_Flame.size.x, 2);
+		Assert.Equal(1, GameMaster.Instance.FirePlaying);
 		Harness.Do("tap 480 320", "tap 480 320", "frames 60");
 		Assert.Equal(0f, l_Flame.size.x);
+		Assert.Contains("[Audio] Fire StopSound", Log);
+		Object.Destroy(l_Flame.gameObject);
+		Harness.Do("frames 1");
+		Assert.Equal(0, GameMaster.Instance.FirePlaying);
 	}
 
 	// a snowball grows rolling on snow; only a big one, fast along the wall's axis, breaks the ice
@@ -203,16 +212,19 @@ public class LevelRulesTests
 	[InlineData(false, 12, 0, false)]
 	[InlineData(true, 0, 12, false)]
 	[InlineData(true, 6, 0, false)]
-	public void IceWall_BreaksUnderABigFastSnowballAlongItsAxis(bool i_Grow, float vx, float vy, bool i_Breaks)
+	[InlineData(true, -9, -9, true, 45)]
+	public void IceWall_BreaksUnderABigFastSnowballAlongItsAxis(bool i_Grow, float vx, float vy, bool i_Breaks, float i_WallZ = 0)
 	{
 		Play();
+		// a wall turned by i_WallZ degrees (a copy of the level's)
+		string l_Wall = i_WallZ == 0 ? "IceWall" : Object.Instantiate(GameObject.Find("IceWall"), Vector3.zero, Quaternion.Euler(0, 0, i_WallZ)).name;
 		Place("Snowball", -3, -3);
 		Harness.Do("push Snowball 10 0 0");
 		for (int i = 0; i < 90 && i_Grow; i++)
 			Harness.Do("touch Snowball SnowPatch stay", "frames 1");
 		Assert.Equal(i_Grow, Get<InteractiveObjectSnowball>("Snowball").SnowSize > 0.75f);
-		Harness.Do("push Snowball " + vx + " " + vy + " 0", "frames 1", "touch Snowball IceWall", "frames 1");
-		Assert.Equal(!i_Breaks, On("IceWall"));
+		Harness.Do("push Snowball " + vx + " " + vy + " 0", "frames 1", "touch Snowball " + l_Wall, "frames 1");
+		Assert.Equal(!i_Breaks, On(l_Wall));
 	}
 
 	[Fact]

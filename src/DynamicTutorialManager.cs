@@ -754,12 +754,18 @@ public class DynamicTutorialManager : MonoBehaviour
 				oTutoTitlArrow.HideArrow(false);
 		}
 
+		if(oTutoMotionTitlArrow)
+		{
+				oTutoMotionTitlArrow.HideArrow(false);
+		}
+
 		// Clean Pointers
 		oTutoMessage = null;
 		oTutoBubble = null;
 		oTutoArrow_1 = null;
 		oTutoArrow_2 = null;
 		oTutoTitlArrow = null;
+		oTutoMotionTitlArrow = null;
 		
 		mSkipbtn = null;
 	}

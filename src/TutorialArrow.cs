@@ -134,9 +134,9 @@ public class TutorialArrow : MonoBehaviour
 			}
 			
 			// A zero final Y means the destination comes from oWorldTarget seen through the main
-			// camera; both switch branches do the same thing, and oWorldTarget is never assigned
-			// in this class, so it stays null here.
-			if(mFinalY != 0)
+			// camera; both switch branches do the same thing. oWorldTarget is never assigned in
+			// this class, so while it is null a zero final Y is a screen coordinate (the top edge).
+			if(mFinalY != 0 || oWorldTarget == null)
 			{
 				
 				oWorldDestination = new Vector3(mFinalX * Screen.width / 100.0f, (100.0f - mFinalY) * Screen.height / 100.0f, 0);
@@ -287,6 +287,8 @@ public class TutorialArrow : MonoBehaviour
 		}
 		else 
 		{
+			
+			iTween.Stop(mRefArrow);
 			
 			FadeOut();
 			

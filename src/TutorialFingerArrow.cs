@@ -149,6 +149,8 @@ public class TutorialFingerArrow : MonoBehaviour
 		else 
 		{
 			
+			iTween.Stop(mRefArrow);
+			
 			FadeOut();
 			
 		}

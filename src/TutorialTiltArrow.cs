@@ -95,6 +95,8 @@ public class TutorialTiltArrow : MonoBehaviour
 		else 
 		{
 			
+			iTween.Stop(gameObject);
+			
 			FadeOut();
 			
 		}

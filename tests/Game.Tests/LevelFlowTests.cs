@@ -242,4 +242,35 @@ public class LevelFlowTests
 		Assert.Contains("isComplete=\"True\"", Saved(0));
 		Assert.Contains("isUnlock=\"True\"", Saved(1));
 	}
+
+	// the tools of a running tutorial (held on its step, as a step waiting for a call holds it): an arrow sent to a final Y of 0 goes
+	// to the top edge; hidden while it fades in, it stays hidden; a skip hides the motion tilt arrow too
+	[Fact]
+	public void Tutorial_ArrowsGoWhereAskedAndStayHiddenOnceHidden()
+	{
+		Harness.Boot();
+		Harness.Enter(0);
+		DynamicTutorialManager l_Tuto = DynamicTutorialManager.Instance;
+		for (int i = 0; i < 90 && !l_Tuto.tutorialActive(); i++)
+			Harness.Do("frames 1");
+		l_Tuto.enabled = false;
+		Harness.Do("frames 1", "send DynamicTutorialManager showArrowMotionTilt");
+		TutorialArrow l_Arrow = Harness.Get<TutorialArrow>("Tuto_Arrow(Clone)");
+		Transform l_Sprite = l_Arrow.oPackedSprite.transform;
+		l_Arrow.ShowArrow(50, 50, 30, 0, 1, false, l_Tuto);
+		Harness.Do("frames 70");
+		Vector3 l_Top = HUDGameScreen.Instance.mCamera.ScreenToWorldPoint(new Vector3(0.3f * Screen.width, Screen.height, 0));
+		Assert.True((new Vector2(l_Sprite.position.x, l_Sprite.position.y) - new Vector2(l_Top.x, l_Top.y)).magnitude < 1e-3f, "arrow at " + l_Sprite.position);
+
+		l_Arrow.HideArrow(false);
+		Harness.Do("frames 40");
+		l_Arrow.ShowArrow(50, 50, 30, 20, 1, false, l_Tuto);
+		l_Arrow.HideArrow(false);
+		Harness.Do("frames 70");
+		Assert.True(l_Sprite.position.x < -1000f, "arrow at " + l_Sprite.position);
+
+		Assert.True(Active("Tuto_Tilt(Clone)"));
+		Harness.Do("send DynamicTutorialManager doSkip", "frames 40");
+		Assert.False(Active("Tuto_Tilt(Clone)"));
+	}
 }

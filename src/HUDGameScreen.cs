@@ -286,10 +286,10 @@ public class HUDGameScreen : AbstractScreen
         bool allDisplayComplete = false;
         while (!allDisplayComplete)
         {
+            allDisplayComplete = true;
             for (int i = 0; i < length; i++)
             {
-                // Overwritten each pass, so only the last idol's DisplayComplete ends the loop.
-                allDisplayComplete = m_IdolStyleSheetList[i].DisplayComplete;
+                allDisplayComplete &= m_IdolStyleSheetList[i].DisplayComplete;
             }
             yield return 0;
         }
@@ -346,13 +346,13 @@ public class HUDGameScreen : AbstractScreen
 
         Debug.Log("AddBonusAnimation :: " + m_BonusAnimationList.Count);
 
-        // Each call with a non-empty queue starts its own waiting coroutine, and each one plays
-        // one queued bonus.
-        if (m_BonusAnimationList.Count == 1)
+        // Each call that finds a pop-up playing or queued starts its own waiting coroutine, and
+        // each one plays one queued bonus.
+        if (m_BonusAnimationList.Count == 1 && !m_BonusAnimation.animation.isPlaying)
         {
             StartBonusAnimation();
         }
-        else if (m_BonusAnimationList.Count > 1)
+        else
         {
             StartCoroutine("CheckBonusAnimation");
         }

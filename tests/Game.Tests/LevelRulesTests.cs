@@ -33,6 +33,11 @@ public class LevelRulesTests
 		Harness.Do("tap 480 320", "tap 480 320", "frames 20", "touch Player Gem_3");
 		Assert.Equal(3000, GameMaster.Instance.TotalScore);
 		Assert.True(Get<Animation>("HUDGameScreen/Content/BonusAnimation").IsPlaying("HUD_Bonus_GEM"));
+		// the time bonus of a quick relic waits for the gem pop-up to end
+		Harness.Do("frames 5", "touch Player Relic");
+		Assert.True(Get<Animation>("HUDGameScreen/Content/BonusAnimation").IsPlaying("HUD_Bonus_GEM"));
+		Harness.Do("frames 30");
+		Assert.True(Get<Animation>("HUDGameScreen/Content/BonusAnimation").IsPlaying("HUD_Bonus_TIME"));
 	}
 
 	[Fact]

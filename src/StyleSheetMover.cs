@@ -88,10 +88,10 @@ public class StyleSheetMover : MonoBehaviour
 		{
 		case displayType.normal:
 			// Only the left margin decides whether to keep stepping. Within 0.1 of the end, the
-			// button is no longer moved.
+			// button is no longer moved; the last step stops on the end.
 			if (Mathf.Abs (currentPosition.left - endPosition.left) > 0.1f)
 			{
-				currentPosition.left -= speed.left;
+				currentPosition.left = Mathf.MoveTowards (currentPosition.left, endPosition.left, Mathf.Abs (speed.left));
 				stop = true;
 			}
 			break;
@@ -115,7 +115,7 @@ public class StyleSheetMover : MonoBehaviour
 		case displayType.normal:
 			if (Mathf.Abs (buttonSS.margin_left - startPosition.left) > 0.1f)
 			{
-				buttonSS.margin_left += speed.left;
+				buttonSS.margin_left = Mathf.MoveTowards (buttonSS.margin_left, startPosition.left, Mathf.Abs (speed.left));
 			}
 			else
 			{

@@ -277,9 +277,11 @@ public class UtilityTests
 		Assert.DoesNotContain("[Error]", Harness.Output.ToString());
 	}
 
-	// in, out and in again; the sheet holds the end margins, as the editor's GetValueEndPos leaves them
-	[Fact]
-	public void StyleSheetMover_SlidesInOutAndInAgain()
+	// in, out and in again; the sheet holds the end margins, as the editor's GetValueEndPos leaves them; a step that does not divide the way stops on the end
+	[Theory]
+	[InlineData(40f)]
+	[InlineData(30.5f)]
+	public void StyleSheetMover_SlidesInOutAndInAgain(float i_TimeToMove)
 	{
 		Harness.Boot();
 		GameObject go = new GameObject("Button");
@@ -287,7 +289,7 @@ public class UtilityTests
 		StyleSheetMover m = go.AddComponent<StyleSheetMover>();
 		m.startPosition = new StyleSheetMover.margin { left = 100 };
 		m.endPosition = new StyleSheetMover.margin { left = 20 };
-		m.timeToMove = 40;
+		m.timeToMove = i_TimeToMove;
 		m.GetValueEndPos();
 		FrameLoop.Step(1f / 30f);
 		Near(960f, go.transform.position.x, "start");
@@ -295,7 +297,7 @@ public class UtilityTests
 		{
 			m.askTransition();
 			FrameLoop.Frames(10);
-			Near(0.8f * 960f, go.transform.position.x, "in, after 10 frames");
+			Near((100f - 800f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "in, after 10 frames", 0.01f);
 			FrameLoop.Frames(40);
 			Near(0.2f * 960f, go.transform.position.x, "in");
 			Assert.Equal(100f, m.startPosition.left);
@@ -303,7 +305,7 @@ public class UtilityTests
 				break;
 			m.askTransition();
 			FrameLoop.Frames(10);
-			Near(0.4f * 960f, go.transform.position.x, "out, after 10 frames", 20f);	// the sheet places it one frame behind
+			Near((20f + 720f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "out, after 10 frames", 0.01f);	// the sheet places it one frame behind
 			FrameLoop.Frames(40);
 			Near(960f, go.transform.position.x, "out");
 		}

@@ -97,9 +97,13 @@ public class SplineTrailRenderer : MonoBehaviour {
     private void renderContinuousSpline()
     {
         discretiseSpline(width, Camera.main.transform.position, splinePrecision);
-        int particleAmount = this.positions.Count;
-        // Skipped and unused quads keep zeroed entries, so their triangles all use vertex 0 and
-        // cover no area.
+        // Samples more than fadeDistance behind the head are not drawn and get no quad, so a long
+        // trail keeps the mesh within Unity's 16-bit vertex indices.
+        int skipped = 0;
+        while (skipped < this.positions.Count - 1 && this.distances[this.positions.Count - 1] - this.distances[skipped] > this.fadeDistance) skipped++;
+        int particleAmount = this.positions.Count - skipped;
+        // The unused last quad keeps zeroed entries, so its triangles all use vertex 0 and cover
+        // no area.
         Vector3[] vertices = new Vector3[particleAmount * 4];
         int[] triangles = new int[particleAmount * 6];
         Vector2[] uvs = new Vector2[particleAmount * 4];
@@ -114,7 +118,7 @@ public class SplineTrailRenderer : MonoBehaviour {
                 continue;
             }
             // 1 Particle - 4 Vertices, 2 Triangles, 6 Indices
-            int particleIndex = i;
+            int particleIndex = i - skipped;
             // Width grows from the tail over shrinkingLengthBegin, e.g. with 5 and height 0.5 a
             // sample at distance 1 gets 0.2 and reaches 0.5 at 2.5. Once the trail is longer than
             // fadeDistance, this is measured from the fade cutoff instead of from zero.
@@ -172,7 +176,9 @@ public class SplineTrailRenderer : MonoBehaviour {
     private void renderFragmentedSpline()
     {
         this.discretiseSpline(this.width, Camera.main.transform.position, this.splinePrecision);
-        int particleAmount = this.positions.Count;
+        int skipped = 0;
+        while (skipped < this.positions.Count - 1 && this.distances[this.positions.Count - 1] - this.distances[skipped] > this.fadeDistance) skipped++;
+        int particleAmount = this.positions.Count - skipped;
         Vector3[] vertices = new Vector3[particleAmount * 4];
         int[] triangles = new int[particleAmount * 6];
         Vector2[] uvs = new Vector2[particleAmount * 4];
@@ -186,7 +192,7 @@ public class SplineTrailRenderer : MonoBehaviour {
                 continue;
             }
             // 1 Particle - 4 Vertices, 2 Triangles, 6 Indices
-            int particleIndex = i;
+            int particleIndex = i - skipped;
             float currentScalingBegin = this.distances[i] / this.shrinkingLengthBegin;
             if (this.distances[pCount - 1] >= this.fadeDistance) {
                 currentScalingBegin = (this.distances[i] - this.distances[pCount - 1] + this.fadeDistance) / this.shrinkingLengthBegin;

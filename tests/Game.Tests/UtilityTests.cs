@@ -274,6 +274,15 @@ public class UtilityTests
 		Assert.Empty(l_Mesh.vertices);
 		FrameLoop.Step(1f / 30f);
 		Assert.Empty(l_Mesh.vertices);
+		// a long trail (18,000 samples): only its last fadeDistance is meshed, within 16-bit vertex indices
+		Input.SetMouseButton(0, true);
+		for (int i = 0; i <= 200; i++)
+		{
+			go.transform.position = new Vector3(i * 9f, 0, 0);
+			FrameLoop.Step(1f / 30f);
+		}
+		Input.SetMouseButton(0, false);
+		Assert.InRange(l_Mesh.vertices.Length, 1900, 2100);
 		Assert.DoesNotContain("[Error]", Harness.Output.ToString());
 	}
 

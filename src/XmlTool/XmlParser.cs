@@ -6,6 +6,7 @@ namespace XmlTool {
         public XmlParser(string iFilePath) {
             StreamReader lSR = new StreamReader(iFilePath);
             string xmldata = lSR.ReadToEnd();
+            lSR.Close();
             // The out argument receives the text after the root element, which is discarded here.
             mRootNode = new XmlNode(xmldata, out xmldata);
         }

@@ -125,6 +125,8 @@ public class DataTests
 		Cdm.SaveDynamicCurrentDataXml();
 
 		XmlParser p = new XmlParser(SavePath);
+		// the file is closed once read: the next save may take it at once
+		new FileStream(SavePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 		XmlNode l_Level = p.GetNode("DynamicCurrentData/Levels/Level");
 		Assert.Equal(12.25f, l_Level.GetAttributeAsFloat("bestTime"));
 		Assert.True(l_Level.GetAttributeAsBool("isUnlock"));

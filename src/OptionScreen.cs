@@ -73,6 +73,8 @@ public class OptionScreen : UIScreen
     public override void HideScreen() 
     {
         base.HideScreen();
+        m_SliderMusicVolume.RemoveValueChangedDelegate(SlideChange);
+        m_SliderSfxVolume.RemoveValueChangedDelegate(SlideChange);
     }
 
     /// <summary>
@@ -89,9 +91,8 @@ public class OptionScreen : UIScreen
         
         m_SliderMusicVolume.Text = LocalizationManager.Instance.GetString("id_OptionsScreen_Label_Music");
         m_SliderMusicVolume.defaultValue = OptionsManager.Instance.mVolume;
-        // The handler is added on every ShowScreen, so repeated showings can attach it more than
-        // once; the value checks in SlideChange keep repeat calls from reapplying an unchanged
-        // volume.
+        // The handler is added on every ShowScreen and removed in HideScreen, so it is attached
+        // once per showing.
         m_SliderMusicVolume.AddValueChangedDelegate(SlideChange);
         
         m_SliderSfxVolume.Text = LocalizationManager.Instance.GetString("id_OptionsScreen_Label_Sfx");

@@ -93,6 +93,7 @@ public class UISlider : AutoSpriteControlBase
 	}
 
 	public void AddValueChangedDelegate(EZValueChangedDelegate del) { m_ChangeDelegate += del; }
+	public void RemoveValueChangedDelegate(EZValueChangedDelegate del) { m_ChangeDelegate -= del; }
 }
 
 // Liste d'objets ranges sous la liste

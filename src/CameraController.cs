@@ -752,7 +752,7 @@ public int FlipCount { get { return flipCount; } }
                                         // Once already turning counterclockwise, only a larger
                                         // negative angle replaces the inertia; a direction change
                                         // from clockwise takes the new angle at once.
-                                        if (!rotateClockwise && rotationAngleInertia > l_RotationAngle)
+                                        if (rotateClockwise || rotationAngleInertia > l_RotationAngle)
                                         {
                                             rotationAngleInertia = l_RotationAngle;
                                         }

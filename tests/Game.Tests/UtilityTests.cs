@@ -274,12 +274,23 @@ public class UtilityTests
 		Assert.Empty(l_Mesh.vertices);
 		FrameLoop.Step(1f / 30f);
 		Assert.Empty(l_Mesh.vertices);
+		// a long trail (18,000 samples): only its last fadeDistance is meshed, within 16-bit vertex indices
+		Input.SetMouseButton(0, true);
+		for (int i = 0; i <= 200; i++)
+		{
+			go.transform.position = new Vector3(i * 9f, 0, 0);
+			FrameLoop.Step(1f / 30f);
+		}
+		Input.SetMouseButton(0, false);
+		Assert.InRange(l_Mesh.vertices.Length, 1900, 2100);
 		Assert.DoesNotContain("[Error]", Harness.Output.ToString());
 	}
 
-	// in, out and in again; the sheet holds the end margins, as the editor's GetValueEndPos leaves them
-	[Fact]
-	public void StyleSheetMover_SlidesInOutAndInAgain()
+	// in, out and in again; the sheet holds the end margins, as the editor's GetValueEndPos leaves them; a step that does not divide the way stops on the end
+	[Theory]
+	[InlineData(40f)]
+	[InlineData(30.5f)]
+	public void StyleSheetMover_SlidesInOutAndInAgain(float i_TimeToMove)
 	{
 		Harness.Boot();
 		GameObject go = new GameObject("Button");
@@ -287,7 +298,7 @@ public class UtilityTests
 		StyleSheetMover m = go.AddComponent<StyleSheetMover>();
 		m.startPosition = new StyleSheetMover.margin { left = 100 };
 		m.endPosition = new StyleSheetMover.margin { left = 20 };
-		m.timeToMove = 40;
+		m.timeToMove = i_TimeToMove;
 		m.GetValueEndPos();
 		FrameLoop.Step(1f / 30f);
 		Near(960f, go.transform.position.x, "start");
@@ -295,7 +306,7 @@ public class UtilityTests
 		{
 			m.askTransition();
 			FrameLoop.Frames(10);
-			Near(0.8f * 960f, go.transform.position.x, "in, after 10 frames");
+			Near((100f - 800f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "in, after 10 frames", 0.01f);
 			FrameLoop.Frames(40);
 			Near(0.2f * 960f, go.transform.position.x, "in");
 			Assert.Equal(100f, m.startPosition.left);
@@ -303,7 +314,7 @@ public class UtilityTests
 				break;
 			m.askTransition();
 			FrameLoop.Frames(10);
-			Near(0.4f * 960f, go.transform.position.x, "out, after 10 frames", 20f);	// the sheet places it one frame behind
+			Near((20f + 720f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "out, after 10 frames", 0.01f);	// the sheet places it one frame behind
 			FrameLoop.Frames(40);
 			Near(960f, go.transform.position.x, "out");
 		}

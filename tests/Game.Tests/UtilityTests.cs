@@ -306,7 +306,7 @@ public class UtilityTests
 		{
 			m.askTransition();
 			FrameLoop.Frames(10);
-			Near((100f - 800f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "in, after 10 frames", 0.01f);
+			Near((100f - 800f / i_TimeToMove) / 100f * 960f, go.transform.position.x, "in, after 10 frames", 1e-3f);
 			FrameLoop.Frames(40);
 			Near(0.2f * 960f, go.transform.position.x, "in");
 			Assert.Equal(100f, m.startPosition.left);

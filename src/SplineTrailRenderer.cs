@@ -94,13 +94,20 @@ public class SplineTrailRenderer : MonoBehaviour {
         mesh.Clear();
     }
  
+    // Number of leading samples more than fadeDistance behind the head (never drawn, given no quad).
+    private int samplesBeyondFade()
+    {
+        int skipped = 0;
+        while (skipped < this.positions.Count - 1 && this.distances[this.positions.Count - 1] - this.distances[skipped] > this.fadeDistance) skipped++;
+        return skipped;
+    }
+
     private void renderContinuousSpline()
     {
         discretiseSpline(width, Camera.main.transform.position, splinePrecision);
         // Samples more than fadeDistance behind the head are not drawn and get no quad, so a long
         // trail keeps the mesh within Unity's 16-bit vertex indices.
-        int skipped = 0;
-        while (skipped < this.positions.Count - 1 && this.distances[this.positions.Count - 1] - this.distances[skipped] > this.fadeDistance) skipped++;
+        int skipped = samplesBeyondFade();
         int particleAmount = this.positions.Count - skipped;
         // The unused last quad keeps zeroed entries, so its triangles all use vertex 0 and cover
         // no area.
@@ -176,8 +183,7 @@ public class SplineTrailRenderer : MonoBehaviour {
     private void renderFragmentedSpline()
     {
         this.discretiseSpline(this.width, Camera.main.transform.position, this.splinePrecision);
-        int skipped = 0;
-        while (skipped < this.positions.Count - 1 && this.distances[this.positions.Count - 1] - this.distances[skipped] > this.fadeDistance) skipped++;
+        int skipped = samplesBeyondFade();
         int particleAmount = this.positions.Count - skipped;
         Vector3[] vertices = new Vector3[particleAmount * 4];
         int[] triangles = new int[particleAmount * 6];

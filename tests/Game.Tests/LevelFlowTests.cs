@@ -214,14 +214,21 @@ public class LevelFlowTests
 		}
 	}
 
-	[Fact]
-	public void Tutorial_LocksPermissionsDuringItsStepAndChainsToTheVictory()
+	// a fresh game in the first tutorial level, up to the frame its tutorial runs
+	static DynamicTutorialManager EnterTutorial()
 	{
 		Harness.Boot();
 		Harness.Enter(0);
 		DynamicTutorialManager l_Tuto = DynamicTutorialManager.Instance;
 		for (int i = 0; i < 90 && !l_Tuto.tutorialActive(); i++)
 			Harness.Do("frames 1");
+		return l_Tuto;
+	}
+
+	[Fact]
+	public void Tutorial_LocksPermissionsDuringItsStepAndChainsToTheVictory()
+	{
+		DynamicTutorialManager l_Tuto = EnterTutorial();
 		Assert.True(l_Tuto.tutorialActive());
 		Assert.False(l_Tuto.canCollectGem() || l_Tuto.canCollectKey() || l_Tuto.canCollectRelic() || l_Tuto.canFall() || l_Tuto.canRotate() || l_Tuto.canFlip());
 		Harness.Do("push Player 0 -3 0", "touch Player Gem_1", "touch Player Relic", "send HUDGameScreen ButtonPauseOnClick");
@@ -259,11 +266,7 @@ public class LevelFlowTests
 	[Fact]
 	public void Tutorial_ArrowsGoWhereAskedAndStayHiddenOnceHidden()
 	{
-		Harness.Boot();
-		Harness.Enter(0);
-		DynamicTutorialManager l_Tuto = DynamicTutorialManager.Instance;
-		for (int i = 0; i < 90 && !l_Tuto.tutorialActive(); i++)
-			Harness.Do("frames 1");
+		DynamicTutorialManager l_Tuto = EnterTutorial();
 		l_Tuto.enabled = false;
 		Harness.Do("frames 1", "send DynamicTutorialManager showArrowMotionTilt");
 		TutorialArrow l_Arrow = Harness.Get<TutorialArrow>("Tuto_Arrow(Clone)");

@@ -29,7 +29,7 @@ public class BoulderSpike : MonoBehaviour {
 		HideSpike();
 		
 		// Expects an InteractiveObjectSnowball on the parent; ShowSpike throws if it is missing.
-		oSnowball = ((InteractiveObjectSnowball)transform.parent.GetComponent<InteractiveObjectSnowball>());
+		oSnowball = transform.parent.GetComponent<InteractiveObjectSnowball>();
 	}
 	
 	void FixedUpdate () {

@@ -161,7 +161,7 @@ public class FirePitTrap : InteractiveObjectBase
             oAllWhiteMat = Resources.Load("Materials/AllwhiteMat") as Material;
             for (int i = 0; i < mRefRenderer.Length; i++)
             {
-                if (!mRefRenderer[i].sharedMaterial.name.ToString().Contains("Flame"))
+                if (!mRefRenderer[i].sharedMaterial.name.Contains("Flame"))
                 {
                     oSharedMaterial[i] = mRefRenderer[i].sharedMaterial;
                     oSharedTexture[i] = oSharedMaterial[i].mainTexture;
@@ -182,8 +182,8 @@ public class FirePitTrap : InteractiveObjectBase
             oAllWhiteMat = null;
             for (int i = 0; i < mRefRenderer.Length; i++)
             {
-                if (!mRefRenderer[i].sharedMaterial.name.ToString().Contains("Flame"))
-                    mRefRenderer[i].sharedMaterial = (Material)oSharedMaterial[i];
+                if (!mRefRenderer[i].sharedMaterial.name.Contains("Flame"))
+                    mRefRenderer[i].sharedMaterial = oSharedMaterial[i];
             }
             oSharedMaterial = null;
             mRefRenderer = null;
@@ -207,7 +207,7 @@ public class FirePitTrap : InteractiveObjectBase
 
                     for (int i = 0; i < mRefRenderer.Length; i++)
                     {
-                        if (!mRefRenderer[i].sharedMaterial.name.ToString().Contains("Flame"))
+                        if (!mRefRenderer[i].sharedMaterial.name.Contains("Flame"))
                             mRefRenderer[i].material = oSharedMaterial[i];
                     }
                 }
@@ -216,8 +216,8 @@ public class FirePitTrap : InteractiveObjectBase
                     bIsHighlightActive = true;
                     for (int i = 0; i < mRefRenderer.Length; i++)
                     {
-                        if (!mRefRenderer[i].sharedMaterial.name.ToString().Contains("Flame"))
-                            mRefRenderer[i].material = (Material)oAllWhiteMat;
+                        if (!mRefRenderer[i].sharedMaterial.name.Contains("Flame"))
+                            mRefRenderer[i].material = oAllWhiteMat;
                     }
                 }
             }

@@ -101,7 +101,7 @@ public class InteractiveObjectBase : MonoBehaviour
 	void Start()
 	{
         // Runs in Start, so references that derived classes use are ready before CustomStart.
-        m_AudioManager = (FabricManagerExt)FabricManagerExt.Instance;
+        m_AudioManager = FabricManagerExt.Instance;
 
 		if (rigidbody == true)
 		{

@@ -9,7 +9,7 @@ public class InteractiveObjectBlades : InteractiveObjectBase
 
 	protected override void CustomStart()
     {
-		mHinge = (HingeJoint)gameObject.GetComponent<HingeJoint>();
+		mHinge = gameObject.GetComponent<HingeJoint>();
 		mHinge.useMotor = false;
 	}
 

@@ -134,9 +134,9 @@ public class InteractiveObjectCrush : InteractiveObjectBase
             return true;
         }
 
-        if (((GameObject)victimIO.gameObject).rigidbody != null)
+        if (victimIO.gameObject.rigidbody != null)
         {
-            return gm.CheckCrush(this.gameObject.rigidbody, ((GameObject)victimIO.gameObject).rigidbody);
+            return gm.CheckCrush(this.gameObject.rigidbody, victimIO.gameObject.rigidbody);
         }
         else
         {

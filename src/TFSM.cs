@@ -112,7 +112,7 @@ public class TFSM
 		if (stateLibrary.ContainsKey(stateName) == true)
 		{
 			if (stateLibrary[stateName].GetType().Equals(typeof(StateType)) == true)
-				return (StateType)null;
+				return null;
 			
 			stateLibrary.Remove(stateName);
 		}

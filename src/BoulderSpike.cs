@@ -54,9 +54,6 @@ public class BoulderSpike : MonoBehaviour {
 		// If the Spike is Shown
 		if(m_SpikeShown)
 		{
-			// Unused; the checks below compare against layer 26 directly.
-			LayerMask tileLayer = 1 << LayerMask.NameToLayer("Tiles"); 			
-			
 			// If over ground
 			if(other.gameObject.layer == 26)
 			{
@@ -95,8 +92,6 @@ public class BoulderSpike : MonoBehaviour {
 		// If the Spike is shown
 		if(m_SpikeShown)
 		{
-			LayerMask tileLayer = 1 << LayerMask.NameToLayer("Tiles"); 			
-			
 			// If the curent thing is the tile layer
 			if(other.gameObject.layer == 26)
 			{

@@ -164,8 +164,6 @@ public int FlipCount { get { return flipCount; } }
         trans = transform;
 
         beamOnFlipBodies = new ArrayList();
-        GameObject[] objectsList = GameObject.FindGameObjectsWithTag("PausePhysicsOnFlip");
-
         m_AudioManager = FabricManagerExt.Instance;
 
         isStart = true;
@@ -522,17 +520,16 @@ public int FlipCount { get { return flipCount; } }
             float fBtnHeight = HUDGameScreen.Instance.m_PauseBtn.GetComponent<UIButton>().height;
             
             Vector3 posPauseBtn = HUDGameScreen.Instance.m_MotionBtn.transform.position;
-            Vector3 pos1 = HUDGameScreen.Instance.mCamera.WorldToScreenPoint(posPauseBtn);
             
             posPauseBtn.x += fBtnWidth;
             posPauseBtn.y += fBtnHeight;
 
-            Vector3 pos2 = HUDGameScreen.Instance.mCamera.WorldToScreenPoint(posPauseBtn);
+            Vector3 posPauseCorner = HUDGameScreen.Instance.mCamera.WorldToScreenPoint(posPauseBtn);
 
             // The pause zone spans from the screen origin to the far corner of the button, so any
             // touch in that rectangle does not start play. It is built once, on the first
             // LateUpdate.
-            oPauseRect = new Rect(0, 0, pos2.x, pos2.y);
+            oPauseRect = new Rect(0, 0, posPauseCorner.x, posPauseCorner.y);
 
             bInit = true;
         }

@@ -42,8 +42,6 @@ public class InteractiveObjectBlast : InteractiveObjectBase
         else
             return;
 
-        InteractiveObjectPlayer otherPlayer = (InteractiveObjectPlayer)other.GetComponent(typeof(InteractiveObjectPlayer));
-
         if (!victimIO.ValidateKillable())
         {
             return;

@@ -283,9 +283,6 @@ public class InteractiveObjectCrush : InteractiveObjectBase
 
     void OnDrawGizmos()
     {
-        RaycastHit hit;
-        hit = new RaycastHit();
-
         Gizmos.DrawRay(this.transform.position, Vector3.down);
     }
 

@@ -467,9 +467,6 @@ public class InteractiveObjectSnowball : InteractiveObjectBase
 	
 	private void OnDrawGizmos()
 	{
-		RaycastHit Hit = new RaycastHit();
-		
-		
 		Gizmos.DrawRay(this.transform.position, Vector3.down);
 	}
 	

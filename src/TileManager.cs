@@ -264,7 +264,6 @@ public class TileManager : MonoBehaviour
 		if(LightmapSettings.lightProbes != null )
 		{
 			Color aColor ;
-			float aSpotLight = 0;
 			aColor = new Color(0,0,0);
 			aColor.a = 1;
 			

@@ -814,9 +814,9 @@ public class CurrentDataManager : MonoBehaviour
             lFileParser = null;
             lFileXmlData = null;
 
-            XmlParser lFileParser2 = new XmlParser();
-            XmlNode lFileXmlData2 = lFileParser2.Parse(m_DefaultDynamicXmlContent.text);
-            lVersionNew = lFileXmlData2.GetAttributeAsInt("version");
+            XmlParser lDefaultParser = new XmlParser();
+            XmlNode lDefaultXmlData = lDefaultParser.Parse(m_DefaultDynamicXmlContent.text);
+            lVersionNew = lDefaultXmlData.GetAttributeAsInt("version");
 
             // Any version difference, up or down, rewrites the save in the new layout, then loads
             // it again so the arrays and m_MAX_SECTION / m_MAX_LEVEL match the new counts.
@@ -860,7 +860,7 @@ public class CurrentDataManager : MonoBehaviour
 
             // When the new default file has fewer sections than the loaded save, only the first
             // lXmlMaxSection entries are copied and the rest are dropped. Otherwise every loaded
-            // entry is copied and the loop at 801 pads with locked, unplayed sections up to the
+            // entry is copied and the loop below pads with locked, unplayed sections up to the
             // new count.
             if (lXmlMaxSection < m_MAX_SECTION)
             {

@@ -671,16 +671,15 @@ public class GameMaster : MonoBehaviour
 	public bool CheckCrush( Rigidbody crusher, Rigidbody victim )	// return a bool if it is a crush or not
 	{
 		Vector3 gravityDir = Vector3.Normalize(-Physics.gravity);
-		// Despite its name, this vector points from the victim to the crusher.
-		Vector3 crusherToVictim = crusher.position - victim.position;
+		Vector3 victimToCrusher = crusher.position - victim.position;
 
-		float angle = Vector3.Angle(gravityDir, Vector3.Normalize(crusherToVictim));
+		float angle = Vector3.Angle(gravityDir, Vector3.Normalize(victimToCrusher));
 		
 		if ( angle < crushAngle ) 
 		{
 			// The ray goes from the victim away from the crusher and only hits the collision
 			// layer.
-			if (Physics.Raycast(victim.position, -Vector3.Normalize(crusherToVictim), checkCrushRayLenght, layerEnv))
+			if (Physics.Raycast(victim.position, -Vector3.Normalize(victimToCrusher), checkCrushRayLenght, layerEnv))
 			{
 				return true;
 			}	
@@ -756,10 +755,10 @@ public class GameMaster : MonoBehaviour
 
         HUDGameScreen.Instance.PlayHeartBeatSfx(false);
 
-        PlayerAnim l_temPlaye = (PlayerAnim)playerInfo.gameObject.GetComponent(typeof(PlayerAnim));
+        PlayerAnim l_PlayerAnim = (PlayerAnim)playerInfo.gameObject.GetComponent(typeof(PlayerAnim));
         // The level switch time is now plus the length of the win animation. Update adds one more
         // second before loading.
-        timeToLoadNextLevel = Time.time + l_temPlaye.PlayWinAnim(pos, Pickaxe);
+        timeToLoadNextLevel = Time.time + l_PlayerAnim.PlayWinAnim(pos, Pickaxe);
                 
 		gameOver = true;
         TimerActive = false;

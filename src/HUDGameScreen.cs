@@ -271,10 +271,10 @@ public class HUDGameScreen : AbstractScreen
     public void setTitleText()
     {
         // section_-_niveau_#
-        string txt2 = (CurrentDataManager.Instance.CurrentSection + 1).ToString() + "-" + (CurrentDataManager.Instance.CurrentLevel - CurrentDataManager.Instance.CurrentStaticSectionInfo.LastLevel + CurrentDataManager.m_MAX_LEVEL_BY_SECTION - 1 + 1).ToString();
+        string l_TitleText = (CurrentDataManager.Instance.CurrentSection + 1).ToString() + "-" + (CurrentDataManager.Instance.CurrentLevel - CurrentDataManager.Instance.CurrentStaticSectionInfo.LastLevel + CurrentDataManager.m_MAX_LEVEL_BY_SECTION - 1 + 1).ToString();
 
-        m_TitleCounter.Text = txt2;
-        m_TitleLightFx.Text = txt2;
+        m_TitleCounter.Text = l_TitleText;
+        m_TitleLightFx.Text = l_TitleText;
     }
 
     /// <summary>

@@ -120,16 +120,16 @@ public class InteractiveObjectCrush : InteractiveObjectBase
     /// </summary>
     public override bool ValidateKill(InteractiveObjectBase victimIO)
     {
-        bool test = false;
+        bool isCrushable = false;
         for (int i = 0; i < crushableObjectsID.Length; i++)
         {
             if (crushableObjectsID[i] == victimIO.typeID)
             {
-                test = true;
+                isCrushable = true;
                 break;
             }
         }
-        if (test == false)
+        if (isCrushable == false)
         {
             return true;
         }

@@ -116,12 +116,12 @@ public class InteractiveObjectPlayer : InteractiveObjectBase
 		// Only the player reacts to touching another InteractiveObjectPlayer: it loses one hit and
 		// the other runs its kill animation.
 		if(m_isPlayer){
-			InteractiveObjectPlayer mObject = (InteractiveObjectPlayer)collision.gameObject.GetComponent(typeof(InteractiveObjectPlayer));
+			InteractiveObjectPlayer otherPlayer = (InteractiveObjectPlayer)collision.gameObject.GetComponent(typeof(InteractiveObjectPlayer));
 			
-			if (mObject != null)
+			if (otherPlayer != null)
 			{
 				Die(1);
-				mObject.KilledOther(this);
+				otherPlayer.KilledOther(this);
 			}
 		}
 	}

@@ -35,25 +35,25 @@ public class InteractiveObjectRotatingRoom : InteractiveObjectBase
 		}
 		Quaternion rotationQuat = Quaternion.FromToRotation(Vector3.up, -Physics.gravity);
 		
-		float m_angle = rotationQuat.eulerAngles.z;
+		float targetAngle = rotationQuat.eulerAngles.z;
 		float current = mTransform.eulerAngles.z;
 		// Angles are 0..360, so a gap over 180 is measured across the wrap: 350 against 10 gives
 		// 20, not 340.
-		float diff = Mathf.Abs(Mathf.Abs(current) - Mathf.Abs(m_angle));
+		float diff = Mathf.Abs(Mathf.Abs(current) - Mathf.Abs(targetAngle));
 		
 		// taking the dimension correctly in case of 0 -> 359 degree
 		if (diff > 180.0f)
 		{
 			//  make compare with 360 value here
-			if (current > m_angle)
+			if (current > targetAngle)
 			{
-				m_angle += 360.0f;
+				targetAngle += 360.0f;
 			}
 			else
 			{
 				current += 360.0f;
 			}
-			diff = Mathf.Abs(Mathf.Abs(current) - Mathf.Abs(m_angle));
+			diff = Mathf.Abs(Mathf.Abs(current) - Mathf.Abs(targetAngle));
 		}
 		
 		// Within 15 degrees, idle drag is used while turning toward the target and the rotating
@@ -62,7 +62,7 @@ public class InteractiveObjectRotatingRoom : InteractiveObjectBase
 		{
 			rigidbody.angularDrag = m_AngularDragWhenIdle;
 			
-			if (current > m_angle)
+			if (current > targetAngle)
 			{
 				if (mRigidbody.angularVelocity.z > 0.0f)
 				{
@@ -73,7 +73,7 @@ public class InteractiveObjectRotatingRoom : InteractiveObjectBase
 					rigidbody.angularDrag = m_AngularDragWhenRotating;
 				}
 			}
-			else if (current < m_angle)
+			else if (current < targetAngle)
 			{
 				if (mRigidbody.angularVelocity.z < 0.0f)
 				{

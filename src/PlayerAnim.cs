@@ -329,17 +329,17 @@ public class PlayerAnim : MonoBehaviour
 			// not colliding any side
             Debug.DrawRay(transform.position, testDirection * collideBottomRayLength, Color.red);
 
-            bool bVelocity = false;
+            bool bSlow = false;
 			float _x = Mathf.Abs(characterRigid.velocity.x);
 			float _y = Mathf.Abs(characterRigid.velocity.y);
 			// Combined x+y speed under 2 counts as resting even with no ground below, so the fall
 			// animation does not flicker on small gaps.
 			if(_x + _y < 2)
 			{
-				bVelocity = true;
+				bSlow = true;
 			}
 			
-            if(bVelocity == false)
+            if(bSlow == false)
 			{
 				// Clearing this re-arms the landing check, so the next ground hit can trigger a
 				// hurt.

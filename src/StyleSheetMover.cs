@@ -82,7 +82,7 @@ public class StyleSheetMover : MonoBehaviour
 
 	void MoveButtonIn ()
 	{
-		bool stop = false;
+		bool moving = false;
 
 		switch (display)
 		{
@@ -92,12 +92,12 @@ public class StyleSheetMover : MonoBehaviour
 			if (Mathf.Abs (currentPosition.left - endPosition.left) > 0.1f)
 			{
 				currentPosition.left = Mathf.MoveTowards (currentPosition.left, endPosition.left, Mathf.Abs (speed.left));
-				stop = true;
+				moving = true;
 			}
 			break;
 		}
 
-		if (stop)
+		if (moving)
 		{
 			transform.position = StyleSheet.GetButtonPosWithMargin (buttonSS.CameraSheet, buttonSS.display, 0, currentPosition.left / 100f, currentPosition.right / 100f, currentPosition.bot / 100f, currentPosition.top / 100f);
 		}
@@ -132,37 +132,37 @@ public class StyleSheetMover : MonoBehaviour
 	/// </summary>
 	public void GetValueStartPos ()
 	{
-		StyleSheet temp = gameObject.GetComponent<StyleSheet> ();
-		temp.margin_left = startPosition.left;
-		temp.margin_right = startPosition.right;
-		temp.margin_bottom = startPosition.bot;
-		temp.margin_top = startPosition.top;
+		StyleSheet styleSheet = gameObject.GetComponent<StyleSheet> ();
+		styleSheet.margin_left = startPosition.left;
+		styleSheet.margin_right = startPosition.right;
+		styleSheet.margin_bottom = startPosition.bot;
+		styleSheet.margin_top = startPosition.top;
 	}
 
 	public void SetValueStartPos ()
 	{
-		StyleSheet temp = gameObject.GetComponent<StyleSheet> ();
-		startPosition.left = temp.margin_left;
-		startPosition.right = temp.margin_right;
-		startPosition.bot = temp.margin_bottom;
-		startPosition.top = temp.margin_top;
+		StyleSheet styleSheet = gameObject.GetComponent<StyleSheet> ();
+		startPosition.left = styleSheet.margin_left;
+		startPosition.right = styleSheet.margin_right;
+		startPosition.bot = styleSheet.margin_bottom;
+		startPosition.top = styleSheet.margin_top;
 	}
 
 	public void GetValueEndPos ()
 	{
-		StyleSheet temp = gameObject.GetComponent<StyleSheet> ();
-		temp.margin_left = endPosition.left;
-		temp.margin_right = endPosition.right;
-		temp.margin_bottom = endPosition.bot;
-		temp.margin_top = endPosition.top;
+		StyleSheet styleSheet = gameObject.GetComponent<StyleSheet> ();
+		styleSheet.margin_left = endPosition.left;
+		styleSheet.margin_right = endPosition.right;
+		styleSheet.margin_bottom = endPosition.bot;
+		styleSheet.margin_top = endPosition.top;
 	}
 	
 	public void SetValueEndPos ()
 	{
-		StyleSheet temp = gameObject.GetComponent<StyleSheet> ();
-		endPosition.left = temp.margin_left;
-		endPosition.right = temp.margin_right;
-		endPosition.bot = temp.margin_bottom;
-		endPosition.top = temp.margin_top;
+		StyleSheet styleSheet = gameObject.GetComponent<StyleSheet> ();
+		endPosition.left = styleSheet.margin_left;
+		endPosition.right = styleSheet.margin_right;
+		endPosition.bot = styleSheet.margin_bottom;
+		endPosition.top = styleSheet.margin_top;
 	}
 }

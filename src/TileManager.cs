@@ -163,36 +163,36 @@ public class TileManager : MonoBehaviour
 	 // Without a MeshRenderer there is no material to change.
 	 MeshRenderer oRenderer = oElement.GetComponentInChildren<MeshRenderer>();
 		if (oRenderer == null) return;
-		bool b = true;
+		bool bAlreadyModified = true;
 		
-		// An unknown sType leaves b true, so nothing is changed.
+		// An unknown sType leaves bAlreadyModified true, so nothing is changed.
 		switch(sType)
 		{
 		case "PropsFront":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapPropsFList);
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapPropsFList);
 			break;
 		case "PropsBack":
-			b= materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapPropsBList);
+			bAlreadyModified= materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapPropsBList);
 			break;
 		case "Traps":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapMatList);	
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapMatList);	
 			break;	
 		case "Struct":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapStructList);
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapStructList);
 			break;	
 			
 		case "Collectable":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapCollectList);
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapCollectList);
 			break;
 		case "Door":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapDoorList);
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapDoorList);
 			break;	
 		case "SnowPatch":
-			b = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapSnowList);
+			bAlreadyModified = materialAlreadyModify(oRenderer.sharedMaterial.name,mTrapSnowList);
 			break;	
 		}
 		
-		if(!b)
+		if(!bAlreadyModified)
 		{
 			if(bWeakDevice)
 			{
@@ -234,19 +234,19 @@ public class TileManager : MonoBehaviour
 	/// </summary>
 	private bool materialAlreadyModify(string oComponentName,List<string> oList)
 	{
-		bool b = false;
+		bool bFound = false;
 		for(int i = 0 ; i < oList.Count; i++)
 		{
 			if(oComponentName == oList[i])
 			{
-				b = true;
+				bFound = true;
 			}
 		}
-		if(!b)
+		if(!bFound)
 		{
 			oList.Add(oComponentName);
 		}
-		return b;
+		return bFound;
 	}
 
 	void OnDestroy()

@@ -272,28 +272,28 @@ public class DynamicTutorialManager : MonoBehaviour
 		// 3 are camera controls, 4 and 6 to 8 are pickups, 5 is falling.
 		switch (nPermission)
 		{
-		case 3: // Flip
+		case EnumTutorialCall.SET_CAN_FLIP: // Flip
 			bCanFlip = bPermission;
 			break;
-		case 2: // Zoom
+		case EnumTutorialCall.SET_CAN_ZOOM: // Zoom
 			bCanZoom = bPermission;
 			break;
-		case 1: // Rotate
+		case EnumTutorialCall.SET_CAN_ROTATE: // Rotate
 			bCanRotate = bPermission;
 			break;
-		case 6: // Key
+		case EnumTutorialCall.SET_CAN_COLLECT_KEY: // Key
 			bCanCollectKey = bPermission;
 			break;
-		case 4: // Gem
+		case EnumTutorialCall.SET_CAN_COLLECT_GEM: // Gem
 			bCanCollectGem = bPermission;
 			break;
-		case 7: // Relic
+		case EnumTutorialCall.SET_CAN_COLLECT_RELIC: // Relic
 			bCanCollectRelic = bPermission;
 			break;
-		case 8: // Collect
+		case EnumTutorialCall.SET_CAN_COLLECT_PICKAXE: // Collect
 			bCanCollectPickAxe = bPermission;
 			break;
-		case 5: // Fall
+		case EnumTutorialCall.SET_CAN_FALL: // Fall
 			bCanFall = bPermission;
 			break;
 		}
@@ -493,29 +493,29 @@ public class DynamicTutorialManager : MonoBehaviour
 						LockPermission();
 					}
 					break;
-				case 1:
-					SetPermission(1, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_ROTATE:
+					SetPermission(EnumTutorialCall.SET_CAN_ROTATE, oInst.mPermissionBool);
 					break;
-				case 2:
-					SetPermission(2, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_ZOOM:
+					SetPermission(EnumTutorialCall.SET_CAN_ZOOM, oInst.mPermissionBool);
 					break;
-				case 3:
-					SetPermission(3, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_FLIP:
+					SetPermission(EnumTutorialCall.SET_CAN_FLIP, oInst.mPermissionBool);
 					break;
-				case 4:
-					SetPermission(4, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_COLLECT_GEM:
+					SetPermission(EnumTutorialCall.SET_CAN_COLLECT_GEM, oInst.mPermissionBool);
 					break;
-				case 5:
-					SetPermission(5, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_FALL:
+					SetPermission(EnumTutorialCall.SET_CAN_FALL, oInst.mPermissionBool);
 					break;
-				case 6:
-					SetPermission(6, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_COLLECT_KEY:
+					SetPermission(EnumTutorialCall.SET_CAN_COLLECT_KEY, oInst.mPermissionBool);
 					break;
-				case 7:
-					SetPermission(7, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_COLLECT_RELIC:
+					SetPermission(EnumTutorialCall.SET_CAN_COLLECT_RELIC, oInst.mPermissionBool);
 					break;
-				case 8:
-					SetPermission(8, oInst.mPermissionBool);
+				case EnumTutorialCall.SET_CAN_COLLECT_PICKAXE:
+					SetPermission(EnumTutorialCall.SET_CAN_COLLECT_PICKAXE, oInst.mPermissionBool);
 					break;
 				}
 				nSequenceAt++;

@@ -246,7 +246,7 @@ public class MainMenuScreen : UIScreen
 				m_MeshInfoTexture.gameObject.SetActive(m_Info[m_InfoIndex].m_IsTextureActive);
 				// The denominator allows three idols per level, so with m_MAX_LEVEL of 20 it reads
 				// "n/60".
-				m_InfoText.Text = CurrentDataManager.Instance.TotalNumberOfIdol + "/" + 3 * CurrentDataManager.m_MAX_LEVEL;
+				m_InfoText.Text = CurrentDataManager.Instance.TotalNumberOfIdol + "/" + CurrentDataManager.m_MAX_IDOL_BY_LVL * CurrentDataManager.m_MAX_LEVEL;
 				m_InfoText.gameObject.transform.localPosition = m_Info[m_InfoIndex].m_TextPosition.localPosition;
 			break;
 			case MAIN_MENU_INFO.NBR_POINT:

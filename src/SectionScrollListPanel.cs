@@ -116,7 +116,7 @@ public class SectionScrollListPanel : MonoBehaviour
 			_CounterIdol = m_IdolCount.ToString();
 		}
 		
-		m_IdolCounter.Text = _CounterIdol + "/" + (CurrentDataManager.m_MAX_LEVEL_BY_SECTION * 3);
+		m_IdolCounter.Text = _CounterIdol + "/" + (CurrentDataManager.m_MAX_LEVEL_BY_SECTION * CurrentDataManager.m_MAX_IDOL_BY_LVL);
 		
 		//Set Relic
 		string _Path = m_PATH_COLLECTABLE_TEXTURE + "UISelectionScreen_" 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class IceWall : InteractiveObjectBase
 {
-    private float angleVector;
+    private float wallAngle;
 	public float m_AngleBreakPrecision = 30f;
 	public float m_SpeedBreakMinimum = 10f;
     private FabricManagerExt.SoundEvent m_IceWallDestroy = FabricManagerExt.SoundEvent.SnowballSmash;
@@ -12,12 +12,12 @@ public class IceWall : InteractiveObjectBase
         // Folds the wall's z rotation into 0..180 so it can be compared with an unsigned travel
         // angle, e.g. 250 becomes 70. eulerAngles.z is already 0..360, so Abs only guards the
         // sign.
-        angleVector = Mathf.Abs(this.mTransform.eulerAngles.z);
-        if (angleVector > 180f)
+        wallAngle = Mathf.Abs(this.mTransform.eulerAngles.z);
+        if (wallAngle > 180f)
         {
-            angleVector -= 180f;
+            wallAngle -= 180f;
         }
-        Debug.Log(angleVector);
+        Debug.Log(wallAngle);
     }
 
 
@@ -72,19 +72,19 @@ public class IceWall : InteractiveObjectBase
             // is, e.g. velocity (-1, 1) gives 135 and (-1, -1) gives 45.
             float ObjectAngle = Mathf.Repeat(Mathf.Atan2(killerIO.LastVelocity.y, killerIO.LastVelocity.x) / Mathf.PI * 180, 180f);
             Debug.Log("ObjectAngle : " + ObjectAngle);
-            if (Mathf.Abs(ObjectAngle - angleVector) < m_AngleBreakPrecision)
+            if (Mathf.Abs(ObjectAngle - wallAngle) < m_AngleBreakPrecision)
             {
                 AngleFit = true;
             }
             // A difference near 180 is the same line travelled the other way, e.g. wall 10 and
             // object 175 differ by 165, which passes when the precision is 30.
-            if (Mathf.Abs(ObjectAngle - angleVector) > 180f - m_AngleBreakPrecision)
+            if (Mathf.Abs(ObjectAngle - wallAngle) > 180f - m_AngleBreakPrecision)
             {
                 AngleFit = true;
             }
             if (!AngleFit)
             {
-                Debug.Log("ICE DIDN'T break, Angle didn't fit : " + (ObjectAngle - angleVector) + " / needed : < " + m_AngleBreakPrecision + " or > " + (180 - m_AngleBreakPrecision));
+                Debug.Log("ICE DIDN'T break, Angle didn't fit : " + (ObjectAngle - wallAngle) + " / needed : < " + m_AngleBreakPrecision + " or > " + (180 - m_AngleBreakPrecision));
                 return;
             }
             // Speed here is |x| + |y|, not the vector length, so (6, 6) counts as 12 and passes a

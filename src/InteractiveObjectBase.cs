@@ -475,7 +475,7 @@ public class InteractiveObjectBase : MonoBehaviour
 
 
 
-	public virtual void KilledOther(InteractiveObjectBase victimID)
+	public virtual void KilledOther(InteractiveObjectBase victimIO)
 	{
 	}
 

@@ -17,7 +17,7 @@ public class InteractiveObjectMechPit : InteractiveObjectBase {
 	/// Killing a type listed in fillingTraps fills the pit: doors unlock, a filled prefab takes its
 	/// place and the pit is removed.
 	/// </summary>
-	public override void KilledOther(InteractiveObjectBase victimID)
+	public override void KilledOther(InteractiveObjectBase victimIO)
     {
 		Debug.Log("KilledOther");
 
@@ -25,7 +25,7 @@ public class InteractiveObjectMechPit : InteractiveObjectBase {
 
         for (int i = 0; i < fillingTraps.Length; i++)
         {
-            if (fillingTraps[i] == victimID.typeID)
+            if (fillingTraps[i] == victimIO.typeID)
             {
                 _IsFilling = true;
                 break;

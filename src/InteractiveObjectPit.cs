@@ -44,21 +44,21 @@ public class InteractiveObjectPit : InteractiveObjectBase
 		myBack.SetActive(true);
 	}
 	
-	public override void KilledOther(InteractiveObjectBase victimID)
+	public override void KilledOther(InteractiveObjectBase victimIO)
 	{
 		bool bFoundIt = false;
 		bool bFillingPit = false;
 		
 		for (int i = 0; i < fillingTraps.Length; i++)
 		{
-			if (fillingTraps[i] == victimID.typeID)
+			if (fillingTraps[i] == victimIO.typeID)
 			{
 				bFoundIt = true;
 				break;
 			}
 		}
 		
-		InteractiveObjectSnowball mySnowBall = (InteractiveObjectSnowball)victimID.GetComponent(typeof(InteractiveObjectSnowball));
+		InteractiveObjectSnowball mySnowBall = (InteractiveObjectSnowball)victimIO.GetComponent(typeof(InteractiveObjectSnowball));
 		
 		// Snowballs get the two-step fill; any other listed type fills the pit at once, and
 		// unlisted types do nothing.

@@ -319,12 +319,12 @@ public class InteractiveObjectPlayer : InteractiveObjectBase
 		PopupManager.Instance.ShowPopup(ApplicationConfig.POPUP.FailLevelPopup);
 	}
 	
-	public override void KilledOther(InteractiveObjectBase victimID)
+	public override void KilledOther(InteractiveObjectBase victimIO)
 	{
 		Debug.Log ("Kill otter");
 		// Only a victim of typeID 0 freezes this body for the kill animation; deKillMode restores
 		// physics afterwards.
-		if (victimID.typeID == 0)
+		if (victimIO.typeID == 0)
         {
 			mRefRigidbody.useGravity = false;
 			mRefRigidbody.isKinematic = true;
